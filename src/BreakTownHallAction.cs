@@ -1,0 +1,15 @@
+public class BreakTownHallAction : BreakBuildingAction
+{
+	public override bool Visible()
+	{
+		return false;
+	}
+
+	public override string ObjectName
+	{
+		get
+		{
+			return "house";
+		}
+	}
+}

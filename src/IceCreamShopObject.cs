@@ -1,0 +1,46 @@
+using LevelConstruct;
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+
+public class IceCreamShopObject : ProductionBuildingObject
+{
+    [SerializeField]
+    private Animator signAnimator;
+
+    private List<BaseObjectAction> objectActions;
+
+    public override List<BaseObjectAction> ObjectActions { get => objectActions; set => objectActions = value; }
+
+    protected override void AddAdditionalActions()
+    {
+        var buildAction = objectActions.FirstOrDefault(x => x is BuildObjectAction && x.ObjectName == ObjectName) as BuildObjectAction;
+
+        UpgradeBuildingAction = new UpgradeIceCreamShopAction() { BuildingObject = this, MaxLevel = buildAction != null ? buildAction.MaxLevel : Upgrade };
+        objectActions.AddRange(new List<BaseObjectAction>{
+                UpgradeBuildingAction,
+                new WorkIceCreamShopAction(){BuildingObject = this, ActionUgprade = 1},
+                new WorkIceCreamShopAction(){BuildingObject = this, ActionUgprade = 2},
+                new WorkIceCreamShopAction(){BuildingObject = this, ActionUgprade = 3},
+                new WorkIceCreamShopAction(){BuildingObject = this, ActionUgprade = 4},
+                new BreakBuildingAction(),
+            });
+    }
+
+    protected override void UseBegin(BaseObjectAction action)
+    {
+        if (action is WorkBuildingAction)
+        {
+            GlobalSingletonBehaviour<AudioWrapper>.I.PlaySfx("work_ice_cream_shop");
+            signAnimator.SetBool("Works", true);
+        }
+    }
+
+    protected override void UseEnd(BaseObjectAction action)
+    {
+        if (action is WorkBuildingAction)
+        {
+            signAnimator.SetBool("Works", false);
+        }
+    }
+}

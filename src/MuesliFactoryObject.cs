@@ -1,0 +1,46 @@
+using System.Collections.Generic;
+using UnityEngine;
+using System.Linq;
+
+public class MuesliFactoryObject : ProductionBuildingObject {
+
+    [SerializeField] private Animator tableAnimator;
+
+	private List<BaseObjectAction> objectActions;
+
+	public override List<BaseObjectAction> ObjectActions {
+		get {
+			return objectActions;
+		}
+
+		set {
+			objectActions = value;
+		}
+	}
+
+	protected override void AddAdditionalActions() {
+		var buildObjectAction = (BuildObjectAction)objectActions.FirstOrDefault(x => x is BuildObjectAction && x.ObjectName == ObjectName);
+		UpgradeBuildingAction = new UpgradeMuesliFactoryAction() { BuildingObject = this, MaxLevel = buildObjectAction == null ? Upgrade : buildObjectAction.MaxLevel };
+		objectActions.AddRange(new List<BaseObjectAction>() {
+			UpgradeBuildingAction,
+			new WorkMuesliFactoryAction { BuildingObject = this, ActionUgprade = 1 },
+			new WorkMuesliFactoryAction { BuildingObject = this, ActionUgprade = 2 },
+			new WorkMuesliFactoryAction { BuildingObject = this, ActionUgprade = 3 },
+            new WorkMuesliFactoryAction { BuildingObject = this, ActionUgprade = 4 },
+            new BreakBuildingAction(),
+		});
+	}
+
+	protected override void UseBegin (BaseObjectAction action) {
+		if (action is WorkBuildingAction) {
+            AudioWrapper.I.PlaySfx("work_muesli_factory");
+            tableAnimator.SetBool("Works", true);
+		}
+	}
+
+	protected override void UseEnd(BaseObjectAction action) {
+        if (action is WorkBuildingAction) {
+            tableAnimator.SetBool("Works", false);
+        }
+	}
+}

@@ -1,0 +1,26 @@
+using RENDATIA;
+using UnityEngine;
+
+public static class SlotUtils
+{
+    public static float GetSlotPrizeValue(SlotPrizeType prizeType)
+    {
+        int level = 0;
+        int gems = GlobalSingletonBehaviour<UserData>.I.GetSlotPrizeValue(prizeType);
+        while (true)
+        {
+            if (level >= 5)
+                break;
+
+            if (gems >= (level + 3) * 3)
+            {
+                gems -= (level + 3) * 3;
+                level++;
+            }
+            else
+                break;
+        }
+
+        return ((float)(level * 5) + 100f) / 100f;
+    }
+}

@@ -1,0 +1,14 @@
+public class UpgradeBakeryAction : UpgradeBuildingAction {
+
+	public override string Key {
+		get {
+			return string.Format("{0}{1:00}", "act_build_bakery", BuildingObject.Upgrade + 1);
+		}
+	}
+
+	public override string ObjectName {
+		get {
+			return "bakery";
+		}
+	}
+}

@@ -1,0 +1,18 @@
+public class UpgradeWeavingWorkshopAction : UpgradeBuildingAction
+{
+	public override string Key
+	{
+		get
+		{
+			return string.Format("{0}{1:00}", "act_build_weaving_workshop", (base.BuildingObject.Upgrade + 1));
+		}
+	}
+
+	public override string ObjectName
+	{
+		get
+		{
+			return "weaving_workshop";
+		}
+	}
+}
