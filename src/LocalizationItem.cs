@@ -14,7 +14,7 @@ public class LocalizationItem : MonoBehaviour
     {
         Refresh();
 
-        GlobalSingletonBehaviour<LocalizationManager>.Instance.OnLanguageLoaded += Refresh;
+        GlobalSingletonBehaviour<LocalizationManager>.I.OnLanguageLoaded += Refresh;
     }
 
     public void Refresh()
@@ -29,6 +29,6 @@ public class LocalizationItem : MonoBehaviour
     private void OnDestroy()
     {
         // Unsubscribing stops the manager from calling Refresh on a destroyed object.
-        GlobalSingletonBehaviour<LocalizationManager>.Instance.OnLanguageLoaded -= Refresh;
+        GlobalSingletonBehaviour<LocalizationManager>.I.OnLanguageLoaded -= Refresh;
     }
 }

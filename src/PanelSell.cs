@@ -228,7 +228,7 @@ public class PanelSell : MonoBehaviour
 
 	public void OnCancelClicked()
 	{
-		LocalSingletonBehaviour<HGL.HGL_WindowManager>.I.CloseWindow(OnAbort, null, "PanelSell");
+		LocalSingletonBehaviour<RENDATIA.RENDATIA_WindowManager>.I.CloseWindow(OnAbort, null, "PanelSell");
 	}
 
 	public void OnOkClicked()
@@ -236,7 +236,7 @@ public class PanelSell : MonoBehaviour
 		GlobalSingletonBehaviour<AudioWrapper>.I.PlaySfx("sell");
 		// The sold list is built inside the close callback, so it reflects the cells as they are
 		// when the window has closed.
-		LocalSingletonBehaviour<HGL.HGL_WindowManager>.I.CloseWindow(delegate
+		LocalSingletonBehaviour<RENDATIA.RENDATIA_WindowManager>.I.CloseWindow(delegate
 		{
 			OnSold(GetSoldResources());
 		}, null, "PanelSell");

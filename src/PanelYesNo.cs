@@ -21,7 +21,7 @@ public class PanelYesNo : MonoBehaviour
 
 	public void Yes()
 	{
-		LocalSingletonBehaviour<HGL.HGL_WindowManager>.I.CloseWindow(null, delegate
+		LocalSingletonBehaviour<RENDATIA.RENDATIA_WindowManager>.I.CloseWindow(null, delegate
 		{
 			OnResultClose(obj: true);
 		}, "PanelYesNo");
@@ -29,7 +29,7 @@ public class PanelYesNo : MonoBehaviour
 
 	public void No()
 	{
-		LocalSingletonBehaviour<HGL.HGL_WindowManager>.I.CloseWindow(null, delegate
+		LocalSingletonBehaviour<RENDATIA.RENDATIA_WindowManager>.I.CloseWindow(null, delegate
 		{
 			OnResultClose(obj: false);
 		}, "PanelYesNo");

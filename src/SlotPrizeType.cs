@@ -1,0 +1,10 @@
+public enum SlotPrizeType
+{
+    Axe,
+    Boots,
+    Gem,
+    Hammer,
+    Pickaxe,
+    Shovel,
+    Sword
+}

@@ -1,0 +1,296 @@
+// Stand-in for the Unity engine: coroutines and their yield instructions, Time, Input, Screen, Camera,
+// Debug, Application, PlayerPrefs, and the renderers, colliders and effects that keep plain state.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Text.Json;
+
+namespace UnityEngine
+{
+    public class YieldInstruction { }
+
+    public sealed class WaitForSeconds : YieldInstruction
+    {
+        internal readonly float seconds;
+        public WaitForSeconds(float seconds) => this.seconds = seconds;
+    }
+
+    public sealed class WaitForSecondsRealtime : YieldInstruction
+    {
+        internal readonly float seconds;
+        public WaitForSecondsRealtime(float time) => seconds = time;
+    }
+
+    public sealed class WaitForEndOfFrame : YieldInstruction { }
+
+    /// <summary>A running coroutine: a stack of enumerators, the innermost one running.</summary>
+    public sealed class Coroutine : YieldInstruction
+    {
+        internal readonly MonoBehaviour owner;
+        internal readonly IEnumerator routine;
+        private readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
+        private object wait;
+        private float resumeAt;
+        private int yieldFrame;
+        internal bool done;
+
+        internal Coroutine(MonoBehaviour owner, IEnumerator routine)
+        {
+            this.owner = owner;
+            this.routine = routine;
+            stack.Push(routine);
+        }
+
+        internal void Finish() => done = true;
+
+        internal void Step()
+        {
+            while (!done)
+            {
+                var top = stack.Peek();
+                bool moved;
+                try { moved = top.MoveNext(); }
+                catch (Exception e) { Debug.LogException(e); Finish(); return; }
+                if (done) return;
+                if (!moved)
+                {
+                    stack.Pop();
+                    if (stack.Count == 0) Finish();
+                    continue;
+                }
+                var y = top.Current;
+                if (y is IEnumerator nested) { stack.Push(nested); continue; }
+                wait = y;
+                yieldFrame = World.frame;
+                if (y is WaitForSeconds w) resumeAt = World.time + w.seconds;
+                else if (y is WaitForSecondsRealtime r) resumeAt = World.unscaledTime + r.seconds;
+                return;
+            }
+        }
+
+        internal bool Ready(bool endOfFrame)
+        {
+            if (wait is WaitForEndOfFrame) return endOfFrame;
+            if (endOfFrame) return false;
+            switch (wait)
+            {
+                case WaitForSeconds _: return World.time >= resumeAt;
+                case WaitForSecondsRealtime _: return World.unscaledTime >= resumeAt;
+                case Coroutine c: return c.done;
+                case WWW _: return true;
+                default: return World.frame > yieldFrame;
+            }
+        }
+    }
+
+    public static class Time
+    {
+        public static float deltaTime => World.deltaTime;
+        public static float unscaledDeltaTime => World.unscaledDeltaTime;
+        public static float time => World.time;
+        public static float unscaledTime => World.unscaledTime;
+        public static float realtimeSinceStartup => World.unscaledTime;
+        public static int frameCount => World.frame;
+        public static float timeScale { get => World.timeScale; set => World.timeScale = value; }
+    }
+
+    public enum KeyCode
+    {
+        None, Backspace, Tab, Return, Escape, Space,
+        Alpha0, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9,
+        A, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
+        UpArrow, DownArrow, RightArrow, LeftArrow
+    }
+
+    public static class Input
+    {
+        internal static readonly HashSet<KeyCode> keysDown = new HashSet<KeyCode>();
+        internal static bool mouseDown, mouseUp;
+
+        public static Vector3 mousePosition { get; internal set; }
+        public static bool GetMouseButtonDown(int button) => button == 0 && mouseDown;
+        public static bool GetMouseButtonUp(int button) => button == 0 && mouseUp;
+        public static bool GetKeyDown(KeyCode key) => keysDown.Contains(key);
+    }
+
+    public static class Screen
+    {
+        public static int width => 1920;
+        public static int height => 1080;
+    }
+
+    public class Camera : Behaviour
+    {
+        public bool orthographic = true;
+        public float orthographicSize = 540f;
+
+        public static Camera main => (Camera)FindObjectOfType(typeof(Camera));
+
+        private float UnitsPerPixel => 2f * orthographicSize / Screen.height;
+
+        public Vector3 WorldToScreenPoint(Vector3 p)
+        {
+            var c = transform.position;
+            return new Vector3((p.x - c.x) / UnitsPerPixel + Screen.width / 2f, (p.y - c.y) / UnitsPerPixel + Screen.height / 2f, p.z - c.z);
+        }
+
+        public Vector3 ScreenToWorldPoint(Vector3 s)
+        {
+            var c = transform.position;
+            return new Vector3((s.x - Screen.width / 2f) * UnitsPerPixel + c.x, (s.y - Screen.height / 2f) * UnitsPerPixel + c.y, s.z + c.z);
+        }
+
+        public Vector3 WorldToViewportPoint(Vector3 p)
+        {
+            var s = WorldToScreenPoint(p);
+            return new Vector3(s.x / Screen.width, s.y / Screen.height, s.z);
+        }
+    }
+
+    public static class RectTransformUtility
+    {
+        public static Vector2 WorldToScreenPoint(Camera cam, Vector3 worldPoint) => cam == null ? (Vector2)worldPoint : (Vector2)cam.WorldToScreenPoint(worldPoint);
+    }
+
+    public static class Debug
+    {
+        public static void Log(object message) => Console.Error.WriteLine(message);
+        public static void LogWarning(object message) => Console.Error.WriteLine("Warning: " + message);
+        public static void LogError(object message) { Player.Errors.Add(message?.ToString()); Console.Error.WriteLine("Error: " + message); }
+        public static void LogException(Exception e) => LogError(e);
+    }
+
+    public static class Application
+    {
+        internal static string dataPath;
+        public static string streamingAssetsPath => Path.Combine(AppContext.BaseDirectory, "StreamingAssets");
+        public static string persistentDataPath => dataPath ?? Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "Program");
+    }
+
+    /// <summary>Keeps its values in PlayerPrefs.json under the persistent data path.</summary>
+    public static class PlayerPrefs
+    {
+        private static Dictionary<string, string> values;
+
+        private static string FilePath => Path.Combine(Application.persistentDataPath, "PlayerPrefs.json");
+
+        private static Dictionary<string, string> Values
+        {
+            get
+            {
+                if (values == null)
+                    values = File.Exists(FilePath) ? JsonSerializer.Deserialize<Dictionary<string, string>>(File.ReadAllText(FilePath)) : new Dictionary<string, string>();
+                return values;
+            }
+        }
+
+        internal static void Reload() => values = null;
+
+        public static bool HasKey(string key) => Values.ContainsKey(key);
+        public static int GetInt(string key, int defaultValue = 0) => Values.TryGetValue(key, out var v) && int.TryParse(v, out var i) ? i : defaultValue;
+        public static string GetString(string key, string defaultValue = "") => Values.TryGetValue(key, out var v) ? v : defaultValue;
+        public static void SetInt(string key, int value) => Set(key, value.ToString());
+        public static void SetString(string key, string value) => Set(key, value);
+        public static void DeleteKey(string key) { Values.Remove(key); Save(); }
+
+        private static void Set(string key, string value) { Values[key] = value; Save(); }
+
+        public static void Save()
+        {
+            Directory.CreateDirectory(Application.persistentDataPath);
+            File.WriteAllText(FilePath, JsonSerializer.Serialize(Values));
+        }
+    }
+
+    public class Texture : Object { }
+
+    public class Texture2D : Texture
+    {
+        public Texture2D(int width, int height) { this.width = width; this.height = height; }
+        public int width { get; }
+        public int height { get; }
+    }
+
+    public sealed class Sprite : Object
+    {
+        public Sprite(string name) => this.name = name;
+    }
+
+    public sealed class TextAsset : Object
+    {
+        public TextAsset(string text) => this.text = text;
+        public string text { get; }
+    }
+
+    public sealed class AudioClip : Object
+    {
+        public AudioClip(string name) => this.name = name;
+    }
+
+    /// <summary>Plays nothing aloud; it records each clip it is asked to play in Player.Sounds.</summary>
+    public sealed class AudioSource : Behaviour
+    {
+        public void PlayOneShot(AudioClip clip) { if (clip) Player.Sounds.Add(clip.name); }
+    }
+
+    /// <summary>Loads a local file; the request is done at once, and the texture of a missing or blank picture is blank.</summary>
+    public sealed class WWW : YieldInstruction
+    {
+        public WWW(string url) => this.url = url;
+        public string url { get; }
+        public bool isDone => true;
+        public Texture2D texture => new Texture2D(1, 1) { name = Path.GetFileNameWithoutExtension(url) };
+    }
+
+    public class Renderer : Behaviour { }
+
+    public sealed class SpriteRenderer : Renderer
+    {
+        public Sprite sprite;
+        public Color color = Color.white;
+    }
+
+    public enum AnimatorControllerParameterType { Float = 1, Int = 3, Bool = 4, Trigger = 9 }
+
+    public sealed class AnimatorControllerParameter
+    {
+        public string name;
+        public AnimatorControllerParameterType type;
+    }
+
+    /// <summary>Keeps the bool parameters it is given; a blank animator has no controller parameters.</summary>
+    public sealed class Animator : Behaviour
+    {
+        private readonly Dictionary<string, bool> bools = new Dictionary<string, bool>();
+        public AnimatorControllerParameter[] parameters = new AnimatorControllerParameter[0];
+        public void SetBool(string name, bool value) => bools[name] = value;
+        public bool GetBool(string name) => bools.TryGetValue(name, out var v) && v;
+    }
+
+    public sealed class ParticleSystem : Component
+    {
+        public bool isPlaying { get; private set; }
+        public void Play() => isPlaying = true;
+        public void Stop() => isPlaying = false;
+    }
+
+    public class Collider2D : Behaviour { }
+
+    public sealed class BoxCollider2D : Collider2D { }
+
+    public sealed class Canvas : Behaviour
+    {
+        public bool overrideSorting;
+        public string sortingLayerName = "Default";
+        public int sortingOrder;
+        public Camera worldCamera;
+    }
+
+    public sealed class CanvasGroup : Behaviour
+    {
+        public float alpha = 1f;
+        public bool interactable = true;
+    }
+}

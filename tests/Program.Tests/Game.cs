@@ -1,0 +1,49 @@
+// Drives the game as examples/Play does: a fresh session with its own save folder, typed commands,
+// and the screen as look prints it.
+using System;
+using System.IO;
+using Play;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Program.Tests
+{
+    public sealed class Game : IDisposable
+    {
+        public readonly string SaveFolder;
+        public Session Session;
+
+        public Game(params string[] args) : this(null, args) { }
+
+        public Game(string saveFolder, params string[] args)
+        {
+            SaveFolder = saveFolder ?? Path.Combine(Path.GetTempPath(), "program-tests-" + Guid.NewGuid().ToString("N"));
+            Session = new Session(args, SaveFolder, 7);
+        }
+
+        /// <summary>Starts the program again on the same save, as a second run would.</summary>
+        public Game Restart(params string[] args) => new Game(SaveFolder, args);
+
+        public string Look() => Session.Look();
+
+        public void Do(params string[] commands)
+        {
+            foreach (var c in commands)
+            {
+                var output = Session.Execute(c);
+                Assert.True(!output.StartsWith("no such"), output);
+            }
+        }
+
+        public void Wait(float seconds) => Session.Wait(seconds);
+
+        public GameObject Find(string name) => Session.Find(name);
+
+        public void Dispose()
+        {
+            Assert.Empty(Player.Errors);
+        }
+    }
+}
