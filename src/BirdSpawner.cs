@@ -8,6 +8,7 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using System.Linq;
+using LevelConstruct;
 
 public class BirdSpawner : LocalSingletonBehaviour<BirdSpawner>
 {

@@ -4,6 +4,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
+using Map;
 
 public class CoconutFarmObject : ProductionBuildingObject, IIdleProductionObject
 {
@@ -237,7 +238,7 @@ public class CoconutFarmObject : ProductionBuildingObject, IIdleProductionObject
             {
                 var giveResources = ObjectCopier.
                     Clone(action.GiveResources.Where(x => !x.IsServiceResource()).ToList());
-                (character as Worker).FillBackpack(giveResources, produce: false, (resources) =>
+                (character as Worker).FillBackpack(giveResources, overdraw: false, (resources) =>
                 {
                     foreach(var resource in resources)
                     {

@@ -1,5 +1,6 @@
 /*
- * Moves one list element from oldIndex to newIndex, shifting the elements in between.
+ * Moves one list element from oldIndex to newIndex, shifting the elements in between, and picks a
+ * random element.
  */
 using System.Collections.Generic;
 
@@ -11,5 +12,10 @@ public static class CollectionExtensions
 		list.RemoveAt(oldIndex);
 		// newIndex is applied after the removal, so it counts positions in the shortened list.
 		list.Insert(newIndex, elem);
+	}
+
+	public static T Random<T>(this IList<T> list)
+	{
+		return list[UnityEngine.Random.Range(0, list.Count)];
 	}
 }

@@ -5,6 +5,10 @@ using System.Linq;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
+using LevelConstruct;
+using LevelTasks;
+using Map;
+using Zalmero.MedievalVillageDefenders;
 
 public class GameManager : LocalSingletonBehaviour<GameManager>
 {
@@ -665,7 +669,7 @@ public class GameManager : LocalSingletonBehaviour<GameManager>
             BaseInObject bo = Objects.Values.FirstOrDefault(x => x is BuildingPlace && (x as BuildingPlace).BuildingObjectController.BaseBuildingObject is T);
             if (bo != null)
             {
-                result = (T)((bo as BuildingPlace).BuildingObjectController.BaseBuildingObject);
+                result = (T)(BaseInObject)((bo as BuildingPlace).BuildingObjectController.BaseBuildingObject);
             }
         }
 

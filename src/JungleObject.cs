@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Collections;
 using UnityEngine;
 using System.Linq;
+using Map;
 
 public class JungleObject : ProductionBuildingObject, IIdleProductionObject {
 
@@ -129,7 +130,7 @@ public class JungleObject : ProductionBuildingObject, IIdleProductionObject {
 
 	protected override IEnumerator Use(bool mainInGroup, BaseCharacter character, BaseObjectAction action) {
 		ObjectTaskProgress taskProgress = GetTaskProgress(action);
-        TrySetActiveBuildEffect(action);
+        TrySetActiveBuildEffect(action, true);
 		AddWaitingCharacters(action, 1);
 		while (CountWaitingCharacters(action) < LocalSingletonBehaviour<GameResourceManager>.I.RequiredCharactersCount(action.NeedResources)) {
 			yield return null;

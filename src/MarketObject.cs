@@ -4,6 +4,7 @@ using System.Collections;
 using UnityEngine;
 using UnityEngine.UI;
 using System.Linq;
+using Map;
 
 public class MarketObject : BuildingObject, IStuckWithFullStorageObject {
 

@@ -1,6 +1,7 @@
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
+using Map;
 
 public abstract class ObstacleObject : BaseInObject, ISelectableObject
 {

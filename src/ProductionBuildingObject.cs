@@ -3,6 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
+using Map;
 
 
 public abstract class ProductionBuildingObject : BuildingObject, IStuckWithFullStorageObject

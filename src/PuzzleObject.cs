@@ -2,6 +2,7 @@ using System.Collections;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UThen;
+using Zalmero.MedievalVillageDefenders;
 
 public class PuzzleObject : BaseInObject
 {

@@ -14,6 +14,7 @@ public static partial class Startup
     {
         World<Camera>("Main Camera", root).transform.position = new Vector3(960, 540, -10);
         var canvas = Ui("Canvas", root, typeof(Canvas)).transform;
+        canvas.position = new Vector3(960, 540);
 
         var islandsParent = Ui("Islands", canvas).transform;
         var islands = new[] { 0, 3, 6, 9 }.Select((minLevel, i) =>

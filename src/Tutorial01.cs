@@ -2,6 +2,7 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using TMPro;
+using Zalmero.MedievalVillageDefenders;
 
 public class Tutorial01 : BaseTutorial
 {

@@ -5,6 +5,7 @@
  * unblocks UI and detaches both spawner events.
  */
 using UnityEngine;
+using Zalmero.MedievalVillageDefenders;
 
 public class Tutorial09 : BaseTutorial
 {

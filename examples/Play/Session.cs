@@ -84,7 +84,7 @@ namespace Play
 
         public string Look()
         {
-            var all = Object.FindObjectsOfType<Transform>().Select(t => t.gameObject).ToList();
+            var all = Object.FindObjectsOfType<Transform>().Select(t => t.gameObject).Where(OnScreen).ToList();
             var sb = new StringBuilder();
             sb.AppendLine("scene: " + SceneManager.GetActiveScene().name);
             sb.AppendLine("texts:");
@@ -97,8 +97,12 @@ namespace Play
             foreach (var i in all.SelectMany(g => g.GetComponents<Image>()).Where(i => i.enabled && i.sprite != null))
                 sb.AppendLine($"  {Path(i.gameObject)}: {i.sprite.name}{(i.fillAmount < 1f ? $" {i.fillAmount:P0}" : "")} {Pos(i.transform.position)}");
             sb.AppendLine("world:");
-            foreach (var g in all.Where(g => !(g.transform is RectTransform) && Shown(g) && !(g.transform.parent != null && Shown(g.transform.parent.gameObject))))
-                sb.AppendLine($"  {Path(g)} {Pos(g.transform.position)}");
+            foreach (var g in all.Where(g => !(g.transform is RectTransform) && Shown(g) && !Ancestors(g).Any(Shown)))
+            {
+                var parts = all.Where(d => d != g && Shown(d) && Ancestors(d).Contains(g))
+                    .Select(d => " +" + Path(d).Substring(Path(g).Length + 1) + (d.GetComponent<SpriteRenderer>()?.sprite is Sprite s ? ":" + s.name : ""));
+                sb.AppendLine($"  {Path(g)} {Pos(g.transform.position)}{string.Concat(parts)}");
+            }
             sb.AppendLine("clickable:");
             clickables = all.Where(Clickable).ToList();
             for (int i = 0; i < clickables.Count; i++)
@@ -108,6 +112,18 @@ namespace Play
                 sb.AppendLine($"  [{i + 1}] {Path(clickables[i])}{(off ? " (disabled)" : "")}");
             }
             return sb.ToString();
+        }
+
+        /// <summary>UI outside the screen is not seen; the world is listed wherever it is.</summary>
+        private static bool OnScreen(GameObject g)
+        {
+            var p = g.transform.position;
+            return !(g.transform is RectTransform) || (p.x >= 0 && p.x <= Screen.width && p.y >= 0 && p.y <= Screen.height);
+        }
+
+        private static IEnumerable<GameObject> Ancestors(GameObject g)
+        {
+            for (var t = g.transform.parent; t != null; t = t.parent) yield return t.gameObject;
         }
 
         private static bool Shown(GameObject g) => g.GetComponents<SpriteRenderer>().Any(r => r.enabled) || Clickable(g);

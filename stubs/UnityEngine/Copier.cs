@@ -52,6 +52,7 @@ namespace UnityEngine
             if (parent != null) t.SetParent(parent, false);
             if (place.HasValue) { t.position = place.Value.position; t.rotation = place.Value.rotation; }
             else if (parent == null || worldSpace) { t.position = source.transform.position; t.rotation = source.transform.rotation; }
+            FillPlaceholders(root);
             root.suspended = false;
             World.ActivityChanged(root, false);
             return original is GameObject ? root : map[original];
@@ -139,10 +140,20 @@ namespace UnityEngine
             return copy;
         }
 
-        /// <summary>Gives a waking script what Unity's deserialiser gives an unset field: blank art for engine types, empty arrays, "" for strings.</summary>
+        /// <summary>
+        /// Gives a script what Unity's deserialiser gives an unset field: blank art for engine types,
+        /// empty arrays, "" for strings. It happens once a prefab or copy stands, or when the object
+        /// first becomes active with all that lies below it, whichever comes first.
+        /// </summary>
+        internal static void FillPlaceholders(GameObject go)
+        {
+            foreach (var mb in go.GetComponentsInChildren<MonoBehaviour>(true)) FillPlaceholders(mb);
+        }
+
         internal static void FillPlaceholders(MonoBehaviour mb)
         {
-            if (IsEngineType(mb.GetType())) return;
+            if (mb.filled || IsEngineType(mb.GetType())) return;
+            mb.filled = true;
             foreach (var f in SerializedFields(mb.GetType()))
             {
                 var t = f.FieldType;
@@ -163,7 +174,7 @@ namespace UnityEngine
             if (t == typeof(AudioClip)) return new AudioClip(name);
             if (t != typeof(GameObject) && (!typeof(Component).IsAssignableFrom(t) || t.IsAbstract || t == typeof(MonoBehaviour) || t == typeof(Behaviour) || t == typeof(Component))) return null;
             bool rect = owner.transform is RectTransform || t == typeof(RectTransform);
-            var child = new GameObject(name, rect ? new[] { typeof(RectTransform) } : Type.EmptyTypes);
+            var child = new GameObject(name, owner.gameObject.isAsset, rect);
             child.transform.SetParent(owner.transform, false);
             if (t == typeof(GameObject)) return child;
             return child.AddComponent(t);

@@ -210,6 +210,7 @@ namespace UnityEngine
         public static int Abs(int f) => Math.Abs(f);
         public static float Lerp(float a, float b, float t) => a + (b - a) * Clamp01(t);
         public static float Sqrt(float f) => (float)Math.Sqrt(f);
+        public static float Sin(float f) => (float)Math.Sin(f);
         public static float Sign(float f) => f >= 0f ? 1f : -1f;
     }
 

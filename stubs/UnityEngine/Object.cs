@@ -227,7 +227,7 @@ namespace UnityEngine
 
     public class MonoBehaviour : Behaviour
     {
-        internal bool awoken, started, enabledNow;
+        internal bool awoken, started, enabledNow, filled;
 
         public Coroutine StartCoroutine(IEnumerator routine)
         {

@@ -68,7 +68,11 @@ namespace UnityEngine
         internal static void ActivityChanged(GameObject go, bool was)
         {
             bool now = go.activeInHierarchy;
-            if (!was && now) Activate(go);
+            if (!was && now)
+            {
+                Copier.FillPlaceholders(go);
+                Activate(go);
+            }
             else if (was && !now) Deactivate(go);
         }
 

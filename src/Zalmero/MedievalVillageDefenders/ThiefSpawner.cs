@@ -12,6 +12,7 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
+using LevelConstruct;
 
 namespace Zalmero.MedievalVillageDefenders
 {

@@ -1,0 +1,29 @@
+/*
+ * The kinds of building, numbered as the level settings name them.
+ */
+public enum BuildingType
+{
+    Bakery,
+    Bamboo,
+    Bungalow,
+    CarpentryWorkshop,
+    CleaningWorkshop,
+    CoconutFarm,
+    Dehydrator,
+    FishermansHut,
+    Grill,
+    IceCreamShop,
+    JewelryWorkshop,
+    Jungle,
+    Market,
+    Mill,
+    Mixer,
+    MuesliFactory,
+    Press,
+    SaltBarrel,
+    Sandbox,
+    SushiWorkshop,
+    TownHall,
+    TradingPost,
+    WeavingWorkshop
+}

@@ -1,0 +1,7 @@
+/*
+ * The cheats a tester may switch on.
+ */
+public class CheatManager : GlobalSingletonBehaviour<CheatManager>
+{
+    public bool WorkerSpeedIsOn;
+}
