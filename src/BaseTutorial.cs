@@ -16,7 +16,8 @@ public abstract class BaseTutorial : MonoBehaviour
     [SerializeField] private GameObject arrowPrefab;
     [SerializeField] private RectTransform arrowUIPrefab;
 
-    private readonly List<PanelHint> hints = new List<PanelHint>();
+    private readonly Dictionary<bool, PanelHint> hints = new Dictionary<bool, PanelHint>();
+    private readonly Dictionary<bool, int> shownHints = new Dictionary<bool, int> { { false, 0 }, { true, 0 } };
     private readonly List<GameObject> arrows = new List<GameObject>();
 
     private Transform Canvas => LocalSingletonBehaviour<GameManager>.I.CanvasUIMain.transform;
@@ -44,7 +45,8 @@ public abstract class BaseTutorial : MonoBehaviour
 
     /// <summary>
     /// Shows a hint at an anchor given in parts of the screen, moved by the offset when
-    /// useAnchorPosition is set; with autoHide it hides itself after autoHideTime seconds.
+    /// useAnchorPosition is set; with autoHide it hides itself after autoHideTime seconds. There is
+    /// one hint of each kind, with an offset and without: a new hint of a kind replaces the shown one.
     /// </summary>
     protected void ShowHint(bool useAnchorPosition = false, string hintText = "", Vector2 startAnchorPosition = default, Vector2 endAnchorPosition = default,
         float yAnchorOffset = 0f, Action onHide = null, bool autoHide = false, float autoHideTime = 0f)
@@ -55,47 +57,45 @@ public abstract class BaseTutorial : MonoBehaviour
     protected void ShowHint(bool useAnchorPosition, string hintText, Vector2 startAnchorPosition, Vector2 endAnchorPosition,
         Vector2 anchorOffset, Action onHide = null, bool autoHide = false, float autoHideTime = 0f)
     {
-        var hint = Instantiate(hintPrefab, Canvas);
-        var rect = hint.GetComponent<RectTransform>();
-        rect.position = new Vector2(endAnchorPosition.x * Screen.width, endAnchorPosition.y * Screen.height) + (useAnchorPosition ? anchorOffset : Vector2.zero);
+        if (!hints.TryGetValue(useAnchorPosition, out var hint))
+        {
+            hints[useAnchorPosition] = hint = Instantiate(hintPrefab, Canvas);
+        }
+        hint.GetComponent<RectTransform>().position = new Vector2(endAnchorPosition.x * Screen.width, endAnchorPosition.y * Screen.height) + (useAnchorPosition ? anchorOffset : Vector2.zero);
+        hint.gameObject.SetActive(true);
         hint.Init(hintText);
-        hints.Add(hint);
+        shownHints[useAnchorPosition]++;
         if (autoHide)
         {
-            StartCoroutine(AutoHide(hint, autoHideTime, onHide));
+            StartCoroutine(AutoHide(useAnchorPosition, shownHints[useAnchorPosition], autoHideTime, onHide));
         }
     }
 
-    private IEnumerator AutoHide(PanelHint hint, float time, Action onHide)
+    /// <summary>
+    /// Hides the hint unless another hint of its kind has replaced it meanwhile.
+    /// </summary>
+    private IEnumerator AutoHide(bool useAnchorPosition, int shown, float time, Action onHide)
     {
         yield return new WaitForSecondsRealtime(time);
-        Hide(hint);
-        onHide?.Invoke();
+        if (shownHints[useAnchorPosition] == shown)
+        {
+            HideHint(useAnchorPosition);
+            onHide?.Invoke();
+        }
     }
 
-    protected void HideHint(bool immediately = true)
+    protected void HideHint(bool useAnchorPosition = false)
     {
-        if (hints.Count > 0)
+        if (hints.TryGetValue(useAnchorPosition, out var hint))
         {
-            Hide(hints[hints.Count - 1]);
+            hint.gameObject.SetActive(false);
         }
     }
 
     protected void HideAllHints()
     {
-        foreach (var hint in hints.ToList())
-        {
-            Hide(hint);
-        }
-    }
-
-    private void Hide(PanelHint hint)
-    {
-        hints.Remove(hint);
-        if (hint != null)
-        {
-            Destroy(hint.gameObject);
-        }
+        HideHint(false);
+        HideHint(true);
     }
 
     #endregion

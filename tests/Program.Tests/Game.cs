@@ -39,6 +39,23 @@ namespace Program.Tests
 
         public void Wait(float seconds) => Session.Wait(seconds);
 
+        /// <summary>Lets frames pass until the condition holds; fails after the given seconds.</summary>
+        public void WaitUntil(Func<bool> condition, float seconds = 30f)
+        {
+            for (float t = 0; !condition(); t += Session.FrameSeconds)
+            {
+                Assert.True(t < seconds, "timed out");
+                Player.Frame(Session.FrameSeconds);
+            }
+        }
+
+        /// <summary>Clicks an object of the game itself, as the player would click it on screen.</summary>
+        public void Click(Component target)
+        {
+            Player.Click(target.gameObject);
+            Player.Frame(Session.FrameSeconds);
+        }
+
         public GameObject Find(string name) => Session.Find(name);
 
         public void Dispose()
