@@ -167,7 +167,7 @@ public class OverseerController : LocalSingletonBehaviour<OverseerController>
         var markers = (GetPathForCharacter(from.Node, to, true) ?? new List<Node>())
             .Select(x => Instantiate(pathMarkerPrefab, x.Position, Quaternion.identity)).ToList();
         var noPath = GetComponent<NoPathController>();
-        StartCoroutine(noPath.NoPathWorker(markers, 1f, 0.5f));
+        StartCoroutine(noPath.NoPathWorker(markers, 1f, 1f));
         StartCoroutine(noPath.DestroyPath(markers, 2f));
         StartCoroutine(StopPulsate(2f));
         target.StartNoPathPulsate();

@@ -17,7 +17,7 @@ namespace Program.Tests
 
         public Game(params string[] args) : this(null, args) { }
 
-        public Game(string saveFolder, params string[] args)
+        private Game(string saveFolder, string[] args)
         {
             SaveFolder = saveFolder ?? Path.Combine(Path.GetTempPath(), "program-tests-" + Guid.NewGuid().ToString("N"));
             Session = new Session(args, SaveFolder, 7);

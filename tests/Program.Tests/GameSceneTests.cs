@@ -1,0 +1,103 @@
+using System.Linq;
+using Map;
+using UnityEngine;
+using Xunit;
+
+namespace Program.Tests
+{
+    public class GameSceneTests
+    {
+        private static int Coins => GameResourceManager.I.GetCountResource(Resource.Types.Coin, GameResourceManager.I.Resources);
+
+        private static T Object<T>() where T : BaseInObject => GameManager.I.GetObjects<T>().First();
+
+        private static Game StartedLevel(string number)
+        {
+            var game = new Game("Game", number);
+            game.Do("click Ok", "click Ground");
+            return game;
+        }
+
+        [Fact]
+        public void LevelLoadsAndTheClickAfterTheStartWindowStartsTheClock()
+        {
+            using var game = new Game("Game", "1");
+            var look = game.Look();
+            Assert.Contains("PanelStart/Level: Level 1", look);
+            Assert.Contains("workerCountText: 2/2", look);
+            Assert.Equal(25, Coins);
+            Assert.Equal(new[] { "act_produce_green_coconut", "act_build_cleaning_shop01" }, LevelTaskController.I.TargetTasks.Select(x => x.Key));
+            game.Do("click Ok");
+            Assert.Contains("StartTip: Click to start", game.Look());
+            game.Wait(1);
+            Assert.False(GameManager.I.GameStarted);
+            game.Do("click Ground");
+            game.Wait(1);
+            Assert.InRange(GameManager.I.PassedTime, 0.9f, 1.1f);
+            look = game.Look();
+            Assert.Contains("Hint(Clone)/text: Click the coconut farm", look);
+            Assert.Contains("Canvas/Guide", look);
+        }
+
+        [Fact]
+        public void SelectedObjectShowsItsActionsAndHoverAndGroundClickAreApart()
+        {
+            using var game = StartedLevel("6");
+            game.Click(Object<FishermansHutObject>());
+            game.Wait(0.5f);
+            var look = game.Look();
+            Assert.Contains("objectNameText: Fisherman's hut", look);
+            Assert.Contains("Left/Work(Clone)/Workers/countText: 1", look);
+            Assert.Contains("Right/Upgrade/Cost/countText: 60", look);
+            Assert.DoesNotContain("Right/Upgrade (disabled)", look);
+            Assert.Contains("building_selected", UnityEngine.Player.Sounds);
+
+            GameManager.I.TakeResources(new System.Collections.Generic.List<Resource> { new Resource(Resource.Types.Coin, 150) }, null);
+            Assert.Contains("Right/Upgrade (disabled)", game.Look());
+
+            Player.Hover(Object<ObstacleDryTreeObject>().gameObject);
+            game.Wait(0.1f);
+            look = game.Look();
+            Assert.Matches(@"obst_dry_tree01\(Clone\) \(850, 850\) \+selectSprite", look);
+            Assert.Matches(@"fishermans_hut01\(Clone\) \(650, 750\).*\+selectSprite", look);
+
+            game.Do("click Ground");
+            game.Wait(0.5f);
+            Assert.DoesNotContain("objectNameText", game.Look());
+        }
+
+        [Fact]
+        public void UnreachableObjectShowsRedWithPathMarksAndTheNotice()
+        {
+            using var game = StartedLevel("6");
+            var bungalow = Object<BungalowObject>();
+            Assert.True(bungalow.PathBlocked);
+            Assert.False(Object<FishermansHutObject>().PathBlocked);
+            game.Click(bungalow);
+            var look = game.Look();
+            Assert.Contains("+redSelectSprite", look);
+            Assert.Contains("PanelPathBlocked/Text: The workers cannot get there", look);
+            Assert.Equal(8, look.Split('\n').Count(x => x.Contains("PathMarker(Clone)")));
+            game.Wait(3);
+            look = game.Look();
+            Assert.DoesNotContain("PathMarker", look);
+            Assert.DoesNotContain("PanelPathBlocked", look);
+        }
+
+        [Fact]
+        public void ClearedStoneGoesItsCoinsReachTheBarAndThePathOpens()
+        {
+            using var game = StartedLevel("6");
+            var stone = Object<ObstacleStoneObject>();
+            game.Click(stone);
+            game.Wait(0.5f);
+            Assert.Contains("Left/Work(Clone)/giveValueText: 20", game.Look());
+            game.Do("click Work(Clone)");
+            Assert.Contains("Worker(Clone)", game.Look());
+            game.WaitUntil(() => stone == null);
+            Assert.Equal(200, Coins);
+            game.WaitUntil(() => Coins == 220);
+            Assert.False(Object<BungalowObject>().PathBlocked);
+        }
+    }
+}
