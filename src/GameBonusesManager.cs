@@ -1,32 +1,40 @@
 /*
  * Runs the bought bonuses as GameBonus timers; buying a bonus that runs already adds to its time.
- * The building-cost and production-speed values are the percent of the strongest running bonus of
- * that kind: 10, 20 or 30.
+ * The timers run on real time, so they are kept in PlayerPrefs and go on in the levels and in later
+ * runs. The building-cost and production-speed values are the percent of the strongest running
+ * bonus of that kind: 10, 20 or 30.
  */
-using System;
 using System.Collections.Generic;
 using System.Linq;
+using Newtonsoft.Json;
+using UnityEngine;
 
 public class GameBonusesManager : GlobalSingletonBehaviour<GameBonusesManager>
 {
-    private readonly List<GameBonus> bonuses = new List<GameBonus>();
+    private const string KEY = "game_bonuses";
+
+    private List<GameBonus> bonuses;
+
+    private List<GameBonus> Bonuses => bonuses ??= JsonConvert.DeserializeObject<List<GameBonus>>(PlayerPrefs.GetString(KEY, "[]"));
 
     public void StartBonus(GameBonus.GameBonusTypes type)
     {
-        var bonus = bonuses.FirstOrDefault(x => x.BonusType == type && !x.BonusOver());
+        Bonuses.RemoveAll(x => x.BonusOver());
+        var bonus = Bonuses.FirstOrDefault(x => x.BonusType == type);
         if (bonus != null)
         {
             bonus.AddDuration(GameBonus.BASE_DURATION);
         }
         else
         {
-            bonuses.Add(new GameBonus(type, DateTime.UtcNow));
+            Bonuses.Add(new GameBonus(type, System.DateTime.UtcNow));
         }
+        PlayerPrefs.SetString(KEY, JsonConvert.SerializeObject(Bonuses));
     }
 
     public bool BonuseIsActive(GameBonus.GameBonusTypes type)
     {
-        return bonuses.Any(x => x.BonusType == type && !x.BonusOver());
+        return Bonuses.Any(x => x.BonusType == type && !x.BonusOver());
     }
 
     public int GetBuildingCostBonusValue()

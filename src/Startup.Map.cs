@@ -1,12 +1,15 @@
 /*
- * The Map scene: the islands, the drifting menu clouds, the earned stars, the campaign button, and
- * the extras and credits windows with the buttons that open them.
+ * The Map scene: the islands, the drifting menu clouds, the earned stars, the campaign button, the
+ * extras and credits windows with the buttons that open them, and the boost shop with its hint
+ * windows, the flying icon of a bought boost and the slots of the running bonuses.
  */
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using RENDATIA;
 using UnityEngine;
 using UnityEngine.UI;
+using Zalmero.MedievalVillageDefenders;
 
 public static partial class Startup
 {
@@ -60,5 +63,61 @@ public static partial class Startup
         var credits = Window("PanelCredits", windows, typeof(PanelCredits)).GetComponent<PanelCredits>();
         Label("Text", credits.transform, "Credits");
         Button("Close", credits.transform, credits.Close);
+
+        BuildBoosts(canvas, windows);
+    }
+
+    private static void BuildBoosts(Transform canvas, Transform windows)
+    {
+        var types = (GameBonus.GameBonusTypes[])Enum.GetValues(typeof(GameBonus.GameBonusTypes));
+        var costs = new[] { 1, 3, 6, 1, 3, 6, 1, 3, 6, 3 };
+
+        var bar = Ui<GameBonusesUIManager>("Bonuses", canvas);
+        bar.GetComponent<RectTransform>().anchoredPosition = new Vector2(-860, 440);
+        Set(bar, "elements", types.Select((type, i) =>
+        {
+            var element = Ui<GameBonusElement>(type.ToString(), bar.transform, typeof(Image));
+            element.GetComponent<Image>().sprite = Resources.Load<Sprite>($"bonus_{type}");
+            element.GetComponent<RectTransform>().anchoredPosition = new Vector2(100 * i, 0);
+            return Set(element, "bonusType", type);
+        }).ToArray());
+
+        Button("Boosts", canvas, () => RENDATIA_WindowManager.I.OpenWindow(windowName: "PanelBoosts"));
+        var panel = Window("PanelBoosts", windows, typeof(PanelBoosts)).GetComponent<PanelBoosts>();
+        Set(panel, "items", types.Select((type, i) =>
+        {
+            var item = Ui<GameBonusShopItem>(type.ToString(), panel.transform);
+            item.GetComponent<RectTransform>().anchoredPosition = new Vector2(-600 + 300 * (i % 5), 200 - 350 * (i / 5));
+            var icon = Ui<Image>("Icon", item.transform);
+            icon.sprite = Resources.Load<Sprite>($"bonus_{type}");
+            var buy = Button("Buy", item.transform, item.HandleButtonBuyClick);
+            buy.GetComponent<RectTransform>().anchoredPosition = new Vector2(0, -120);
+            Set(item, "iconImage", icon);
+            Set(item, "buyButton", buy);
+            Set(item, "buyText", Label("Cost", buy.transform, ""));
+            Set(item, "gameBonusType", type);
+            return Set(item, "cost", costs[i]);
+        }).ToArray());
+        var stars = Label("Stars", panel.transform, "");
+        stars.rectTransform.anchoredPosition = new Vector2(0, 420);
+        Set(panel, "starsText", stars);
+        Set(panel, "bonusElementPointPrefab", Ui("BonusElementPoint", panel.transform));
+        Set(panel, "bonusElementPointContainer", bar.transform);
+        var ok = Button("Ok", panel.transform, panel.HandleButtonOk);
+        ok.GetComponent<RectTransform>().anchoredPosition = new Vector2(0, -450);
+        Set(panel, "buttonOk", ok);
+
+        var buyHint = Window("PanelBuyBoostHint", windows);
+        buyHint.GetComponent<RectTransform>().anchoredPosition = new Vector2(0, 500);
+        Label("Text", buyHint.transform, "Buy your first boost with the stars you have earned.");
+        var appearHint = Window("PanelBonusAppearHint", windows, typeof(PanelBonusAppearHint)).GetComponent<PanelBonusAppearHint>();
+        Label("Text", appearHint.transform, "Your boost is running. It shows at the top while it lasts.");
+        Button("Ok", appearHint.transform, appearHint.OnButtonOkClicked);
+
+        var prize = Ui<FlyingPrizeElement>("FlyingPrize", canvas, typeof(Image), typeof(FlyingChestElement));
+        Set(prize, "image", prize.GetComponent<Image>());
+        Set(prize.GetComponent<FlyingChestElement>(), "speed", 1500f);
+        prize.gameObject.SetActive(false);
+        Set(panel, "flyingPrizeTemplate", prize);
     }
 }
