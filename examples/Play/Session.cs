@@ -109,7 +109,8 @@ namespace Play
             {
                 var button = clickables[i].GetComponent<Button>();
                 bool off = (button != null && !button.interactable) || clickables[i].GetComponents<Collider2D>().Any(c => !c.enabled);
-                sb.AppendLine($"  [{i + 1}] {Path(clickables[i])}{(off ? " (disabled)" : "")}");
+                var icon = clickables[i].GetComponent<Image>()?.sprite;
+                sb.AppendLine($"  [{i + 1}] {Path(clickables[i])}{(icon != null ? " " + icon.name : "")}{(off ? " (disabled)" : "")}");
             }
             return sb.ToString();
         }

@@ -49,11 +49,11 @@ namespace Program.Tests
             Assert.Contains("objectNameText: Fisherman's hut", look);
             Assert.Contains("Left/Work(Clone)/Workers/countText: 1", look);
             Assert.Contains("Right/Upgrade/Cost/countText: 60", look);
-            Assert.DoesNotContain("Right/Upgrade (disabled)", look);
+            Assert.Contains("Right/Upgrade icon_upgrade\n", look);
             Assert.Contains("building_selected", UnityEngine.Player.Sounds);
 
             GameManager.I.TakeResources(new System.Collections.Generic.List<Resource> { new Resource(Resource.Types.Coin, 150) }, null);
-            Assert.Contains("Right/Upgrade (disabled)", game.Look());
+            Assert.Contains("Right/Upgrade icon_upgrade_d (disabled)", game.Look());
 
             Player.Hover(Object<ObstacleDryTreeObject>().gameObject);
             game.Wait(0.1f);
