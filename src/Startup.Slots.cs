@@ -1,7 +1,7 @@
 /*
- * The Slots scene: the gem income that keeps running after the first visit, the fade cover, the
- * slot machine with its three reels, the gem counter and income timer, one progress bar with five
- * stars per prize (the gem excepted), the Spin and Close buttons, and the hint window.
+ * The Slots scene: the fade cover, the slot machine with its three reels, the gem counter and income
+ * timer, one progress bar with five stars per prize (the gem excepted), the Spin and Close buttons,
+ * and the hint window.
  */
 using System;
 using System.Linq;
@@ -13,16 +13,6 @@ public static partial class Startup
 {
     private static void BuildSlots(Transform root)
     {
-        if (!GlobalSingletonBehaviour<SlotIncomeManager>.Inited)
-        {
-            var incomeObject = new GameObject("SlotIncomeManager");
-            incomeObject.SetActive(false);
-            var income = incomeObject.AddComponent<SlotIncomeManager>();
-            Set(income, "incomeDuration", 10f);
-            Set(income, "maxValue", 30f);
-            incomeObject.SetActive(true);
-        }
-
         World<Camera>("Main Camera", root).transform.position = new Vector3(960, 540, -10);
         var canvas = Ui<Canvas>("Canvas", root);
         canvas.transform.position = new Vector3(960, 540);

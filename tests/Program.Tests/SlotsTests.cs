@@ -15,7 +15,7 @@ namespace Program.Tests
         [Fact]
         public void FirstVisitShowsTheHintAndTheFirstSpinWins()
         {
-            using var game = new Game(null, "Slots");
+            using var game = new Game("Slots");
             game.Wait(2.5f);
             Assert.Contains("PanelSlotsHint/Text: Spin the reels", game.Look());
             Assert.True(Data.OpenEquipmentPanelShown);
@@ -35,7 +35,7 @@ namespace Program.Tests
         [Fact]
         public void ALostSpinGivesNothing()
         {
-            using var game = new Game(null, "Slots");
+            using var game = new Game("Slots");
             Data.FirstSlotsSpin = false;
             LocalSingletonBehaviour<SlotsManager>.I.SpinWithLose();
             game.Wait(6);
@@ -95,7 +95,7 @@ namespace Program.Tests
         [Fact]
         public void TheSavedHammerSpeedsWorkInABuilding()
         {
-            using var game = new Game(null, "Game", "6");
+            using var game = new Game("Game", "6");
             Data.AddSlotPrizeValue(SlotPrizeType.Hammer, 75);
             game.Do("click Ok", "click Ground", "click fishermans_hut01(Clone)", "wait 1", "click Work(Clone)");
             var hut = game.Find("fishermans_hut01(Clone)").GetComponent<BaseInObject>();
