@@ -25,11 +25,11 @@ public class SandboxObject : ProductionBuildingObject, IIdleProductionObject
     {
         get
         {
-            return 1;
+            return currentCharges;
         }
         set
         {
-            currentCharges = 1;
+            currentCharges = value;
             UpdateNoChargesIcon();
 
             RefreshSandboxAction refreshAction = (RefreshSandboxAction)ObjectActions.FirstOrDefault(x => x is RefreshSandboxAction);
