@@ -222,6 +222,7 @@ public static partial class Startup
         Set(panel, "sellItems", Enumerable.Range(1, 6).Select(i =>
         {
             var row = Ui<SellItemUIElement>($"Row{i}", panel.transform);
+            row.GetComponent<RectTransform>().anchoredPosition = new Vector2(0, 250 - 70 * i);
             Button("Sell", row.transform, () => row.DoSell(1), GamePlayBlockItemUITypes.PanelSellButton);
             Button("SellAll", row.transform, row.DoSellAll, GamePlayBlockItemUITypes.PanelSellButton, GamePlayBlockItemUITypes.PanelSellItemSoldAllButton);
             return row;
