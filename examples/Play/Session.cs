@@ -40,6 +40,7 @@ namespace Play
         {
             var parts = line.Trim().Split(' ', 3, StringSplitOptions.RemoveEmptyEntries);
             if (parts.Length == 0) return "";
+            int heard = Player.Sounds.Count;
             switch (parts[0])
             {
                 case "look":
@@ -53,20 +54,23 @@ namespace Play
                     else if (parts[0] == "hover") Player.Hover(target);
                     else Player.Type(target, parts.Length > 2 ? parts[2] : "");
                     Player.Frame(FrameSeconds);
-                    return "";
+                    return Heard(heard);
                 case "key":
                     if (parts.Length < 2 || !Enum.TryParse(parts[1], true, out KeyCode key)) return "no such key";
                     Player.Key(key);
                     Player.Frame(FrameSeconds);
-                    return "";
+                    return Heard(heard);
                 case "wait":
                     float seconds = parts.Length > 1 ? float.Parse(parts[1], CultureInfo.InvariantCulture) : 1f;
                     Wait(seconds);
-                    return "";
+                    return Heard(heard);
                 default:
                     return "commands: look, click NAME|N, hover NAME|N, key K, type NAME TEXT, wait S, quit";
             }
         }
+
+        /// <summary>The sounds the game played since the command began, as the speakers would give them.</summary>
+        private static string Heard(int from) => string.Concat(Player.Sounds.Skip(from).Select(s => $"sound: {s}\n"));
 
         public void Wait(float seconds)
         {
