@@ -100,6 +100,8 @@ namespace Play
             sb.AppendLine("images:");
             foreach (var i in all.SelectMany(g => g.GetComponents<Image>()).Where(i => i.enabled && i.sprite != null))
                 sb.AppendLine($"  {Path(i.gameObject)}: {i.sprite.name}{(i.fillAmount < 1f ? $" {i.fillAmount:P0}" : "")} {Pos(i.transform.position)}");
+            foreach (var r in all.SelectMany(g => g.GetComponents<RawImage>()).Where(r => r.enabled && r.texture != null))
+                sb.AppendLine($"  {Path(r.gameObject)}: {r.texture.name} {Pos(r.transform.position)}");
             sb.AppendLine("world:");
             foreach (var g in all.Where(g => !(g.transform is RectTransform) && Shown(g) && !Ancestors(g).Any(Shown)))
             {
