@@ -176,7 +176,7 @@ public static partial class Startup
         Set(panel, "upgradeActionItem", ActionItem<ObjectActionItemUI>("Upgrade", right, GamePlayBlockItemUITypes.PanelActionButton, GamePlayBlockItemUITypes.PanelActionUpgradeButton));
         Set(panel, "breakActionItem", ActionItem<ObjectActionItemUI>("Break", right, GamePlayBlockItemUITypes.PanelActionButton, GamePlayBlockItemUITypes.PanelActionRebuildButton));
         Set(panel, "cancelRebuildActionItem", ActionItem<ObjectActionItemUI>("Back", right, GamePlayBlockItemUITypes.PanelActionButton, GamePlayBlockItemUITypes.PanelActionBackButton));
-        Set(panel, "cancelFullStorageActionItem", ActionItem<ObjectActionItemUI>("CancelFullStorage", right, GamePlayBlockItemUITypes.PanelActionButton));
+        Set(panel, "cancelFullStorageActionItem", ActionItem<ObjectActionItemUI>("CancelFullStorage", cancel, GamePlayBlockItemUITypes.PanelActionButton));
         return panel;
     }
 
