@@ -1,7 +1,8 @@
 /*
  * Pins over the objects the level's tasks point at: an object with an action whose key is a task's
- * key gets a pin. The pins are made when the start window closes and shown once PingEnable is set;
- * an object's pin goes when workers are sent to it or it is used.
+ * key, or whose action gives what a produce task counts, gets a pin; a hidden building place does
+ * not. The pins are made when the start window closes and shown once PingEnable is set; an
+ * object's pin goes when workers are sent to it or it is used.
  */
 using System.Collections.Generic;
 using System.Linq;
@@ -34,7 +35,8 @@ public class LevelTaskPingController : LocalSingletonBehaviour<LevelTaskPingCont
         var keys = LocalSingletonBehaviour<LevelTaskController>.I.TargetTasks.Where(x => !x.Done).Select(x => x.Key).ToList();
         foreach (var @object in LocalSingletonBehaviour<GameManager>.I.GetObjects<BaseInObject>())
         {
-            if (@object is ISelectableObject selectable && !pins.ContainsKey(@object) && selectable.ObjectActions.Any(x => keys.Contains(x.Key)))
+            if (@object is ISelectableObject selectable && @object.gameObject.activeSelf && !pins.ContainsKey(@object)
+                && selectable.ObjectActions.Any(x => keys.Contains(x.Key) || x.GiveResources.Any(r => keys.Contains($"act_produce_{ResourceManager.ResourceTypeToString(r.Type)}"))))
             {
                 var pin = Instantiate(pinPrefab, @object.transform.position + pinOffset, Quaternion.identity);
                 pin.SetActive(pingEnable);

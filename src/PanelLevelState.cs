@@ -46,9 +46,17 @@ public class PanelLevelState : MonoBehaviour
 
     private void OnTimeChanged(float time)
     {
+        timeText.text = FormatTime(time);
+        starsText.text = Stars(time).ToString();
+    }
+
+    public static string FormatTime(float time) => $"{(int)time / 60:00}:{(int)time % 60:00}";
+
+    /// <summary>The stars the level gives when finished at this time.</summary>
+    public static int Stars(float time)
+    {
         var game = LocalSingletonBehaviour<GameManager>.I;
-        timeText.text = $"{(int)time / 60:00}:{(int)time % 60:00}";
-        starsText.text = (time <= game.LevelStar3 ? 3 : time <= game.LevelStar2 ? 2 : time <= game.LevelStar1 ? 1 : 0).ToString();
+        return time <= game.LevelStar3 ? 3 : time <= game.LevelStar2 ? 2 : time <= game.LevelStar1 ? 1 : 0;
     }
 
     public void UpdatePuzzleFoundedIndicator()

@@ -108,9 +108,16 @@ public static partial class Startup
         Button("No", yesNo.transform, yesNo.No);
         var ok = Window("PanelCommonOk", windows, typeof(PanelCommonOk)).GetComponent<PanelCommonOk>();
         Button("Ok", ok.transform, ok.Ok);
-        var finish = Window("PanelFinish", windows);
+        var finish = Window("PanelFinish", windows, typeof(PanelFinish)).GetComponent<PanelFinish>();
         Localized("Text", finish.transform, "gui_lbl_level_complete");
-        Button("Ok", finish.transform, () => TransitionManager.I.LoadMap());
+        Set(finish, "stars", Enumerable.Range(1, 3).Select(i =>
+        {
+            var star = Image($"Star{i}", finish.transform, "star");
+            star.rectTransform.anchoredPosition = new Vector2(-300 + 150 * i, 100);
+            return star.gameObject;
+        }).ToArray());
+        Set(finish, "timeText", Label("Time", finish.transform, ""));
+        Button("Ok", finish.transform, finish.Ok);
     }
 
     /// <summary>Reads the level the map chose and starts it, tasks first.</summary>
@@ -196,7 +203,9 @@ public static partial class Startup
         var panel = Ui<PanelResources>("PanelResources", canvas);
         panel.GetComponent<RectTransform>().anchoredPosition = new Vector2(0, 480);
         Set(panel, "coinBlock", Blockable(Block<ResourceBlock>("Coins", panel.transform, Resource.Types.Coin), GamePlayBlockItemUITypes.PanelResourceCoins));
-        Set(panel, "capacityBlock", Blockable(Block<ResourceProgressBlock>("Capacity", panel.transform, Resource.Types.Capacity), GamePlayBlockItemUITypes.PanelCapacity));
+        var capacity = Block<ResourceProgressBlock>("Capacity", panel.transform, Resource.Types.Capacity);
+        Set(capacity, "progressBar", Image("Bar", capacity.transform, "capacity_bar"));
+        Set(panel, "capacityBlock", Blockable(capacity, GamePlayBlockItemUITypes.PanelCapacity));
         var raw = Ui("Raw", panel.transform).transform;
         var template = Block<ResourceBlock>("Resource", panel.transform, Resource.Types.Bamboo).gameObject;
         template.SetActive(false);

@@ -20,7 +20,7 @@ public static partial class Startup
         canvas.position = new Vector3(960, 540);
 
         var islandsParent = Ui("Islands", canvas).transform;
-        var islands = new[] { 0, 3, 6, 9 }.Select((minLevel, i) =>
+        var islands = new[] { 0, 1, 4, 7 }.Select((minLevel, i) =>
         {
             var island = Ui<IslandObject>($"Island{i + 1}", islandsParent, typeof(Image));
             island.GetComponent<RectTransform>().anchoredPosition = new Vector2(-600 + 400 * i, 0);

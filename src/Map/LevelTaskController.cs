@@ -1,5 +1,5 @@
 /*
- * The level's tasks and their blocks on screen. UpdateTask adds to the tasks of a key, UpdateTaskSet
+ * The level's tasks and their blocks on screen, one under another. UpdateTask adds to the tasks of a key, UpdateTaskSet
  * sets them; a task that reaches its count is done and raises OnTaskComplete once.
  */
 using System;
@@ -27,6 +27,7 @@ namespace Map
             foreach (var task in tasks)
             {
                 blocks[task] = Instantiate(taskTemplate, taskTemplate.transform.parent);
+                blocks[task].transform.localPosition += Vector3.down * 100f * (blocks.Count - 1);
                 blocks[task].gameObject.SetActive(true);
                 blocks[task].SetIcon(GlobalSingletonBehaviour<ResourceManager>.I.GetActionIconSprite(task.Key), task.Key);
                 Show(task);
