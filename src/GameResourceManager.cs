@@ -72,7 +72,8 @@ public class GameResourceManager : LocalSingletonBehaviour<GameResourceManager>
 
     public bool CanAddResources(List<Resource> resources)
     {
-        return GetUsedResources() + resources.Where(x => IsRawResource(x.Type)).Sum(x => x.Count) <= GetMaxAmountResources();
+        int count = resources.Where(x => IsRawResource(x.Type)).Sum(x => x.Count);
+        return count == 0 || GetUsedResources() + count <= GetMaxAmountResources();
     }
 
     /// <summary>

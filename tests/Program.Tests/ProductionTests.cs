@@ -116,6 +116,8 @@ namespace Program.Tests
             Clear<ObstacleStoneObject>(game, "work_coin");
             game.WaitUntil(() => Coins == 220);
             var bungalow = Object<BungalowObject>();
+            // A full storage does not hold up work that gives only coins.
+            GameManager.I.AddResources(new List<Resource> { new Resource(Resource.Types.Fish, 60) }, true);
             Order(game, bungalow, "work_coin");
             game.WaitUntil(() => Coins == 230);
             game.WaitUntil(() => bungalow.SpecialOffer != null, 60);
