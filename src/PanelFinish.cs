@@ -13,9 +13,10 @@ public class PanelFinish : MonoBehaviour
     private void OnEnable()
     {
         float time = LocalSingletonBehaviour<GameManager>.I.PassedTime;
+        int count = PanelLevelState.Stars(time);
         for (int i = 0; i < stars.Length; i++)
         {
-            stars[i].SetActive(i < PanelLevelState.Stars(time));
+            stars[i].SetActive(i < count);
         }
         timeText.text = PanelLevelState.FormatTime(time);
     }

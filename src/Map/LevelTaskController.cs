@@ -1,6 +1,6 @@
 /*
- * The level's tasks and their blocks on screen, one under another. UpdateTask adds to the tasks of a key, UpdateTaskSet
- * sets them; a task that reaches its count is done and raises OnTaskComplete once.
+ * The level's tasks and their blocks on screen, one under another. UpdateTask adds to the tasks of a
+ * key, UpdateTaskSet sets them; a task that reaches its count is done and raises OnTaskComplete once.
  */
 using System;
 using System.Collections.Generic;

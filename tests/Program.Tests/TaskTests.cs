@@ -1,3 +1,7 @@
+/*
+ * Level tasks and the end of a level: tasks, pins, the finish window, stars by time, the saved
+ * progress the map shows on the next run, and the 3-star award.
+ */
 using System.Collections.Generic;
 using System.Linq;
 using Map;
