@@ -2,6 +2,7 @@
  * Holds the game's texts in the loaded language (English). They are read from the Strings data file,
  * a CSV table with a key column and one column per language, on first use or at start-up, and
  * OnLanguageLoaded tells the labels to refresh once they are in. A key with no text shows as itself.
+ * A localized image's key names its picture in the loaded language.
  */
 using System;
 using System.Collections.Generic;
@@ -31,7 +32,7 @@ public class LocalizationManager : GlobalSingletonBehaviour<LocalizationManager>
 
     public static Sprite GetSprite(string key)
     {
-        return UnityEngine.Resources.Load<Sprite>(key);
+        return UnityEngine.Resources.Load<Sprite>(GetLocalizedString(key));
     }
 
     protected override void DoAwake()

@@ -19,6 +19,9 @@ public static partial class Startup
         var canvas = Ui("Canvas", root, typeof(Canvas)).transform;
         canvas.position = new Vector3(960, 540);
 
+        var logo = Ui<LocalizationImage>("Logo", canvas, typeof(Image));
+        logo.GetComponent<RectTransform>().anchoredPosition = new Vector2(0, 450);
+        logo.stringId = "gui_img_logo";
         var islandsParent = Ui("Islands", canvas).transform;
         var islands = new[] { 0, 1, 4, 7 }.Select((minLevel, i) =>
         {
@@ -61,7 +64,7 @@ public static partial class Startup
         Button("Ok", extras.transform, extras.Ok);
 
         var credits = Window("PanelCredits", windows, typeof(PanelCredits)).GetComponent<PanelCredits>();
-        Label("Text", credits.transform, "Credits");
+        Localized("Text", credits.transform, "gui_lbl_credits");
         Button("Close", credits.transform, credits.Close);
 
         BuildBoosts(canvas, windows);
@@ -109,9 +112,9 @@ public static partial class Startup
 
         var buyHint = Window("PanelBuyBoostHint", windows);
         buyHint.GetComponent<RectTransform>().anchoredPosition = new Vector2(0, 500);
-        Label("Text", buyHint.transform, "Buy your first boost with the stars you have earned.");
+        Localized("Text", buyHint.transform, "gui_lbl_buy_boost_hint");
         var appearHint = Window("PanelBonusAppearHint", windows, typeof(PanelBonusAppearHint)).GetComponent<PanelBonusAppearHint>();
-        Label("Text", appearHint.transform, "Your boost is running. It shows at the top while it lasts.");
+        Localized("Text", appearHint.transform, "gui_lbl_boost_appear_hint");
         Button("Ok", appearHint.transform, appearHint.OnButtonOkClicked);
 
         var prize = Ui<FlyingPrizeElement>("FlyingPrize", canvas, typeof(Image), typeof(FlyingChestElement));

@@ -57,7 +57,7 @@ public static partial class Startup
         Set(slots, "incomeText", Label("Time", incomePanel.transform, "00:00"));
         var maxPanel = Ui("MaxValue", canvas.transform);
         maxPanel.GetComponent<RectTransform>().anchoredPosition = new Vector2(250, 450);
-        Label("Text", maxPanel.transform, "Max");
+        Localized("Text", maxPanel.transform, "gui_lbl_max");
         Set(slots, "maxValuePanel", maxPanel);
         var tempGem = Ui<SlotTempGem>("TempGem", canvas.transform, typeof(Image));
         tempGem.GetComponent<Image>().sprite = Resources.Load<Sprite>("gem");

@@ -13,6 +13,7 @@ namespace Program.Tests
             var before = again.Look();
             Assert.Contains("Island2: island2_color", before);
             Assert.Contains("Island3: island3_grey", before);
+            Assert.Contains("Logo: logo_en", before);
             Assert.Contains("Cloud1: cloud (261, 920)", before);
             again.Wait(2);
             Assert.Contains("Cloud1: cloud (341, 920)", again.Look());
