@@ -166,7 +166,7 @@ namespace UnityEngine
     {
         internal static string dataPath;
         public static string streamingAssetsPath => Path.Combine(AppContext.BaseDirectory, "StreamingAssets");
-        public static string persistentDataPath => dataPath ?? Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "Program");
+        public static string persistentDataPath => dataPath ?? Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolderOption.Create), "Program");
     }
 
     /// <summary>Keeps its values in PlayerPrefs.json under the persistent data path.</summary>

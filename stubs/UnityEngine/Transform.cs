@@ -106,11 +106,21 @@ namespace UnityEngine
         public Vector2 anchorMin = new Vector2(0.5f, 0.5f);
         public Vector2 anchorMax = new Vector2(0.5f, 0.5f);
 
-        /// <summary>The position relative to the anchors, which the stand-in keeps at the parent's centre.</summary>
+        /// <summary>The position relative to the anchors' point in the parent; a canvas is as large as the screen.</summary>
         public Vector2 anchoredPosition
         {
-            get => localPosition;
-            set => localPosition = new Vector3(value.x, value.y, localPosition.z);
+            get => (Vector2)localPosition - AnchorOffset;
+            set => localPosition = new Vector3(value.x + AnchorOffset.x, value.y + AnchorOffset.y, localPosition.z);
+        }
+
+        private Vector2 AnchorOffset
+        {
+            get
+            {
+                var size = !(parent is RectTransform p) ? Vector2.zero : p.GetComponent<Canvas>() != null ? new Vector2(Screen.width, Screen.height) : p.sizeDelta;
+                var anchor = (anchorMin + anchorMax) / 2f;
+                return new Vector2((anchor.x - 0.5f) * size.x, (anchor.y - 0.5f) * size.y);
+            }
         }
 
         public Rect rect => new Rect(-pivot.x * sizeDelta.x, -pivot.y * sizeDelta.y, sizeDelta.x, sizeDelta.y);
