@@ -2,6 +2,7 @@
 // and the screen as look prints it.
 using System;
 using System.IO;
+using System.Linq;
 using Play;
 using UnityEngine;
 using Xunit;
@@ -25,6 +26,35 @@ namespace Program.Tests
 
         /// <summary>Starts the program again on the same save, as a second run would.</summary>
         public Game Restart(params string[] args) => new Game(SaveFolder, args);
+
+        /// <summary>Plays the level as the map starts it: the start window's Ok, then the click that starts the clock.</summary>
+        public static Game Level(string number)
+        {
+            var game = new Game("Game", number);
+            game.Do("click Ok", "click Ground");
+            return game;
+        }
+
+        public static int Count(Resource.Types type) => GameResourceManager.I.GetCountResource(type, GameResourceManager.I.Resources);
+
+        public static int Coins => Count(Resource.Types.Coin);
+
+        public static T Object<T>() where T : BaseInObject => GameManager.I.GetObjects<T>().FirstOrDefault();
+
+        /// <summary>Selects the object and clicks its action with that picture.</summary>
+        public void Order(BaseInObject target, string icon)
+        {
+            Click(target);
+            Press(icon);
+        }
+
+        /// <summary>Clicks the first shown button with that picture, by its number in look.</summary>
+        public void Press(string icon)
+        {
+            Wait(0.5f);
+            var button = Look().Split('\n').First(x => x.StartsWith("  [") && x.EndsWith(" " + icon));
+            Do("click " + button.Substring(3, button.IndexOf(']') - 3));
+        }
 
         public string Look() => Session.Look();
 

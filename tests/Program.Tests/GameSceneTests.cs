@@ -2,22 +2,12 @@ using System.Linq;
 using Map;
 using UnityEngine;
 using Xunit;
+using static Program.Tests.Game;
 
 namespace Program.Tests
 {
     public class GameSceneTests
     {
-        private static int Coins => GameResourceManager.I.GetCountResource(Resource.Types.Coin, GameResourceManager.I.Resources);
-
-        private static T Object<T>() where T : BaseInObject => GameManager.I.GetObjects<T>().First();
-
-        private static Game StartedLevel(string number)
-        {
-            var game = new Game("Game", number);
-            game.Do("click Ok", "click Ground");
-            return game;
-        }
-
         [Fact]
         public void LevelLoadsAndTheClickAfterTheStartWindowStartsTheClock()
         {
@@ -42,7 +32,7 @@ namespace Program.Tests
         [Fact]
         public void SelectedObjectShowsItsActionsAndHoverAndGroundClickAreApart()
         {
-            using var game = StartedLevel("6");
+            using var game = Level("6");
             game.Click(Object<FishermansHutObject>());
             game.Wait(0.5f);
             var look = game.Look();
@@ -69,7 +59,7 @@ namespace Program.Tests
         [Fact]
         public void UnreachableObjectShowsRedWithPathMarksAndTheNotice()
         {
-            using var game = StartedLevel("6");
+            using var game = Level("6");
             var bungalow = Object<BungalowObject>();
             Assert.True(bungalow.PathBlocked);
             Assert.False(Object<FishermansHutObject>().PathBlocked);
@@ -87,7 +77,7 @@ namespace Program.Tests
         [Fact]
         public void ClearedStoneGoesItsCoinsReachTheBarAndThePathOpens()
         {
-            using var game = StartedLevel("6");
+            using var game = Level("6");
             var stone = Object<ObstacleStoneObject>();
             game.Click(stone);
             game.Wait(0.5f);

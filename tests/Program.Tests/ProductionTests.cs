@@ -2,42 +2,16 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using static Program.Tests.Game;
 
 namespace Program.Tests
 {
     public class ProductionTests
     {
-        private static int Count(Resource.Types type) => GameResourceManager.I.GetCountResource(type, GameResourceManager.I.Resources);
-
-        private static int Coins => Count(Resource.Types.Coin);
-
-        private static T Object<T>() where T : BaseInObject => GameManager.I.GetObjects<T>().First();
-
-        private static Game Level(string number)
-        {
-            var game = new Game("Game", number);
-            game.Do("click Ok", "click Ground");
-            return game;
-        }
-
-        private static void Order(Game game, BaseInObject target, string icon)
-        {
-            game.Click(target);
-            Press(game, icon);
-        }
-
-        /// <summary>Clicks the first shown button with that picture, by its number in look.</summary>
-        private static void Press(Game game, string icon)
-        {
-            game.Wait(0.5f);
-            var button = game.Look().Split('\n').First(x => x.StartsWith("  [") && x.EndsWith(" " + icon));
-            game.Do("click " + button.Substring(3, button.IndexOf(']') - 3));
-        }
-
         private static void Clear<T>(Game game, string icon) where T : ObstacleObject
         {
             var obstacle = Object<T>();
-            Order(game, obstacle, icon);
+            game.Order(obstacle, icon);
             game.WaitUntil(() => !obstacle);
         }
 
@@ -45,9 +19,9 @@ namespace Program.Tests
         public void WorkshopTurnsItsInputsIntoItsProduct()
         {
             using var game = Level("6");
-            Order(game, GameManager.I.BuildingObjectControllersObjects.First(x => x.BaseBuildingObject == null).BuildingPlace, "build_grill");
+            game.Order(GameManager.I.BuildingObjectControllersObjects.First(x => x.BaseBuildingObject == null).BuildingPlace, "build_grill");
             game.WaitUntil(() => GameManager.I.GetObject<GrillObject>() != null);
-            Order(game, Object<GrillObject>(), "work_grilled_fish");
+            game.Order(Object<GrillObject>(), "work_grilled_fish");
             Assert.Equal((3, 5), (Count(Resource.Types.Fish), Count(Resource.Types.Bamboo)));
             game.WaitUntil(() => Count(Resource.Types.GrilledFish) == 1);
             Assert.Contains("work_grill", Player.Sounds);
@@ -59,9 +33,9 @@ namespace Program.Tests
             using var game = Level("6");
             GameManager.I.AddResources(new List<Resource> { new Resource(Resource.Types.Fish, 40) }, true);
             var hut = Object<FishermansHutObject>();
-            Order(game, hut, "work_fish");
+            game.Order(hut, "work_fish");
             game.WaitUntil(() => hut.StuckWithFullStorage);
-            Order(game, hut, "icon_cancel");
+            game.Order(hut, "icon_cancel");
             Assert.False(hut.StuckWithFullStorage);
             Assert.Contains("Left/Work(Clone) work_fish", game.Look());
             game.WaitUntil(() => game.Look().Contains("workerCountText: 3/3"));
@@ -74,17 +48,17 @@ namespace Program.Tests
             using var game = Level("6");
             var bamboo = Object<BambooThicketsObject>();
             bamboo.CurrentWater = 0;
-            Order(game, bamboo, "work_bamboo");
+            game.Order(bamboo, "work_bamboo");
             game.WaitUntil(() => Count(Resource.Types.Bamboo) == 8);
             game.Wait(5);
             Assert.False(bamboo.Growed);
             Assert.Null(bamboo.IdleProgress);
-            Order(game, bamboo, "work_water");
+            game.Order(bamboo, "work_water");
             game.WaitUntil(() => bamboo.IdleProgress != null);
             Assert.Equal(195, Coins);
             Assert.InRange(bamboo.CurrentWater, 2, 4);
             game.WaitUntil(() => bamboo.Growed);
-            Order(game, bamboo, "work_bamboo");
+            game.Order(bamboo, "work_bamboo");
             game.WaitUntil(() => Count(Resource.Types.Bamboo) == 10);
         }
 
@@ -101,7 +75,7 @@ namespace Program.Tests
             game.Click(sandbox);
             game.Wait(0.5f);
             Assert.DoesNotContain("work_seashells", game.Look());
-            Press(game, "work_rake");
+            game.Press("work_rake");
             Assert.Equal(160, Coins);
             game.WaitUntil(() => sandbox.CurrentCharges > 0);
             game.Click(sandbox);
@@ -118,14 +92,14 @@ namespace Program.Tests
             var bungalow = Object<BungalowObject>();
             // A full storage does not hold up work that gives only coins.
             GameManager.I.AddResources(new List<Resource> { new Resource(Resource.Types.Fish, 60) }, true);
-            Order(game, bungalow, "work_coin");
+            game.Order(bungalow, "work_coin");
             game.WaitUntil(() => Coins == 230);
             game.WaitUntil(() => bungalow.SpecialOffer != null, 60);
             game.WaitUntil(() => bungalow.SpecialOffer == null);
             game.WaitUntil(() => bungalow.SpecialOffer != null, 60);
             var offer = bungalow.SpecialOffer;
             int stock = Count(offer.Type);
-            Order(game, bungalow, "work_coin");
+            game.Order(bungalow, "work_coin");
             Assert.Equal(stock - offer.Count, Count(offer.Type));
             game.WaitUntil(() => Coins == 230 + 2 * GameResourceManager.I.GetCostOfResources(new List<Resource> { offer }));
         }
@@ -134,7 +108,7 @@ namespace Program.Tests
         public void TownHallHiresAWorker()
         {
             using var game = Level("6");
-            Order(game, Object<TownHallObject>(), "work_worker");
+            game.Order(Object<TownHallObject>(), "work_worker");
             Assert.Equal(160, Coins);
             Assert.Contains("workerCountText: 4/4", game.Look());
             Assert.Contains("worker_hired", Player.Sounds);
@@ -145,7 +119,7 @@ namespace Program.Tests
         {
             using var game = Level("6");
             var hall = Object<TownHallObject>();
-            Order(game, hall, "icon_upgrade");
+            game.Order(hall, "icon_upgrade");
             game.WaitUntil(() => !hall);
             Assert.Equal(60, GameResourceManager.I.GetMaxAmountResources());
             Assert.Contains("Capacity/Text: 10/60", game.Look());
@@ -155,7 +129,7 @@ namespace Program.Tests
         public void TradingPostSellsTwoKindsForTheirCoinValue()
         {
             using var game = Level("6");
-            Order(game, Object<TradingPostObject>(), "icon_sell");
+            game.Order(Object<TradingPostObject>(), "icon_sell");
             game.Do("click Row1/SellAll", "click Row1/Sell");
             Assert.Contains("PanelSell/Sum: 23", game.Look());
             game.Do("click Ok");
@@ -167,7 +141,7 @@ namespace Program.Tests
         public void RefundedCellLeavesTheSaleAndCancelKeepsTheGoods()
         {
             using var game = Level("6");
-            Order(game, Object<TradingPostObject>(), "icon_sell");
+            game.Order(Object<TradingPostObject>(), "icon_sell");
             game.Do("click Row1/SellAll", "click Cell1");
             var look = game.Look();
             Assert.Contains("PanelSell/Sum: 3", look);
@@ -185,7 +159,7 @@ namespace Program.Tests
             game.Click(Object<MarketObject>());
             game.Wait(0.5f);
             Assert.Equal(3, game.Look().Split('\n').Count(x => x.Contains("Left/Work(Clone) work_coin")));
-            Press(game, "work_coin");
+            game.Press("work_coin");
             Assert.Equal(3, Count(Resource.Types.GreenCoconut));
             game.WaitUntil(() => Coins == 45);
         }

@@ -7,6 +7,7 @@ using System.Linq;
 using Map;
 using UnityEngine;
 using Xunit;
+using static Program.Tests.Game;
 
 namespace Program.Tests
 {
@@ -16,17 +17,10 @@ namespace Program.Tests
 
         private static List<Resource> Coins(int count) => new List<Resource> { new Resource(Resource.Types.Coin, count) };
 
-        private static Game Started(string level)
-        {
-            var game = new Game("Game", level);
-            game.Do("click Ok", "click Ground");
-            return game;
-        }
-
         [Fact]
         public void TasksShowWithPinsAndCountUpAsTheyAreDone()
         {
-            using var game = Started("6");
+            using var game = Level("6");
             var look = game.Look();
             Assert.Contains("Task(Clone)/text: Produce fish 0/6", look);
             Assert.Contains("Task(Clone)/text: Build a weaving workshop 0/1", look);
@@ -57,7 +51,7 @@ namespace Program.Tests
         [Fact]
         public void LastTaskEndsTheLevelWithStarsThatTheMapShowsNextRun()
         {
-            using var game = Started("1");
+            using var game = Level("1");
             Tasks.UpdateTask("act_produce_green_coconut", 4);
             Assert.False(GameManager.I.GameIsEnd);
             Tasks.UpdateTaskSet("act_build_cleaning_shop01", 1);
@@ -81,7 +75,7 @@ namespace Program.Tests
         [Fact]
         public void StarsFallAtEachTimeBoundAndNoStarsDoNotPassTheLevel()
         {
-            using var game = Started("6");
+            using var game = Level("6");
             Time.timeScale = 20;
             foreach (var (time, stars) in new[] { (100, "3"), (120, "2"), (180, "1"), (240, "0") })
             {

@@ -4,6 +4,7 @@ using System.Linq;
 using RENDATIA;
 using UnityEngine;
 using Xunit;
+using static Program.Tests.Game;
 
 namespace Program.Tests
 {
@@ -11,18 +12,10 @@ namespace Program.Tests
     {
         private static GamePlayBlockController Block => GamePlayBlockController.I;
 
-        private static Game StartedLevel(string number)
-        {
-            var game = new Game("Game", number);
-            game.Do("click Ok", "click Ground");
-            game.Wait(0.5f);
-            return game;
-        }
-
         [Fact]
         public void Level3TutorialLeadsThroughTheRebuildToItsEndAndUnblocksAll()
         {
-            using var game = StartedLevel("3");
+            using var game = Level("3");
             Assert.Contains("Hint(Clone)/text: Select this coconut farm.", game.Look());
             var farms = Block.GetObjects<CoconutFarmObject>();
             game.Click(farms[0]);
@@ -31,7 +24,7 @@ namespace Program.Tests
             game.Wait(0.5f);
             var look = game.Look();
             Assert.Contains("Click this button to rebuild.", look);
-            var hint = Object.FindObjectOfType<PanelHint>();
+            var hint = UnityEngine.Object.FindObjectOfType<PanelHint>();
             Assert.Equal(130 + hint.GetComponentInChildren<TMPro.TextMeshProUGUI>().preferredWidth, hint.GetComponent<RectTransform>().sizeDelta.x);
             Assert.Contains("Left/Work(Clone) work_green_coconut (disabled)", look);
             Assert.Contains("Right/Upgrade icon_upgrade (disabled)", look);
@@ -44,7 +37,7 @@ namespace Program.Tests
             game.Wait(0.5f);
             Assert.Contains("Keep an eye on the timer.", game.Look());
             game.Wait(3);
-            Assert.Null(Object.FindObjectOfType<BaseTutorial>());
+            Assert.Null(UnityEngine.Object.FindObjectOfType<BaseTutorial>());
             Assert.DoesNotContain("Hint(Clone)", game.Look());
             game.Click(farms[0]);
             Assert.Same(farms[0], InteractObjectController.I.SelectedObject);
@@ -53,7 +46,7 @@ namespace Program.Tests
         [Fact]
         public void BlockedObjectsRefuseClicksAndHoverUntilUnblocked()
         {
-            using var game = StartedLevel("6");
+            using var game = Level("6");
             var stone = GameManager.I.GetObjects<ObstacleStoneObject>().First();
             var hut = GameManager.I.GetObjects<FishermansHutObject>().First();
             Block.BlockObject<ObstacleStoneObject>();
@@ -73,7 +66,7 @@ namespace Program.Tests
         [Fact]
         public void BlockedUiHoldsForButtonsShownLaterAndAHandSetBlockEndsWhenShownAgain()
         {
-            using var game = StartedLevel("6");
+            using var game = Level("6");
             var hut = GameManager.I.GetObjects<FishermansHutObject>().First();
             Block.BlockUI(GamePlayBlockItemUITypes.PanelActionWorkButton);
             game.Click(hut);
@@ -97,7 +90,7 @@ namespace Program.Tests
         [Fact]
         public void SellAllButtonNearestTheDesiredPositionComesFirst()
         {
-            using var game = StartedLevel("6");
+            using var game = Level("6");
             game.Click(GameManager.I.GetObjects<TradingPostObject>().First());
             game.Wait(0.5f);
             game.Do("click Act(Clone)");
@@ -110,7 +103,7 @@ namespace Program.Tests
         [Fact]
         public void DialogsCloseByNameAndReportTheAnswer()
         {
-            using var game = StartedLevel("6");
+            using var game = Level("6");
             var windows = RENDATIA_WindowManager.I;
             var yesNo = windows.GetWindow("PanelYesNo").GetComponent<PanelYesNo>();
             bool? answer = null;

@@ -2,27 +2,19 @@
 // dropping one is clicked, and the level's puzzle piece, collected once and kept.
 using UnityEngine;
 using Xunit;
+using static Program.Tests.Game;
 
 namespace Program.Tests
 {
     public class VisitorTests
     {
-        private static int Count(Resource.Types type) => GameResourceManager.I.GetCountResource(type, GameResourceManager.I.Resources);
-
-        private static Game StartedLevel6()
-        {
-            var game = new Game("Game", "6");
-            game.Do("click Ok", "click Ground");
-            return game;
-        }
-
         [Fact]
         public void ThiefFromOffScreenStealsTheDearestGoodsAndRunsAway()
         {
-            using var game = StartedLevel6();
+            using var game = Level("6");
             game.Do("key R", "wait 0.5");
             Assert.Contains("CanvasUI/DangerousIcon(Clone): danger (400, 100)", game.Look());
-            var thief = Object.FindObjectOfType<Thief>();
+            var thief = UnityEngine.Object.FindObjectOfType<Thief>();
             game.WaitUntil(() => thief.Stage == Thief.Stages.Returning);
             var look = game.Look();
             Assert.Contains("CanvasUI/ResourceIcon(Clone): resource_fish", look);
@@ -35,9 +27,9 @@ namespace Program.Tests
         [Fact]
         public void ClickedThiefRunsOffEmptyHanded()
         {
-            using var game = StartedLevel6();
+            using var game = Level("6");
             game.Do("key R", "wait 3", "click Thief(Clone)");
-            var thief = Object.FindObjectOfType<Thief>();
+            var thief = UnityEngine.Object.FindObjectOfType<Thief>();
             Assert.Equal(Thief.Stages.Returning, thief.Stage);
             game.WaitUntil(() => !thief);
             Assert.Equal(6, Count(Resource.Types.Bamboo));
@@ -47,9 +39,9 @@ namespace Program.Tests
         [Fact]
         public void ClickOnADroppingBirdGivesAFeatherAndTheBirdDiesAtItsLifetime()
         {
-            using var game = StartedLevel6();
+            using var game = Level("6");
             game.Do("key F", "wait 1");
-            var bird = Object.FindObjectOfType<Bird>();
+            var bird = UnityEngine.Object.FindObjectOfType<Bird>();
             float x = bird.transform.position.x;
             game.Click(bird);
             Assert.Contains("ResourceElement(Clone)/iconResources: resource_feather", game.Look());
@@ -64,16 +56,16 @@ namespace Program.Tests
         [Fact]
         public void BirdWithoutDropGivesNothing()
         {
-            using var game = StartedLevel6();
+            using var game = Level("6");
             game.WaitUntil(() => GameManager.I.PassedTime > 46, 60);
-            game.Click(Object.FindObjectOfType<Bird>());
+            game.Click(UnityEngine.Object.FindObjectOfType<Bird>());
             Assert.Equal(0, Count(Resource.Types.Feather));
         }
 
         [Fact]
         public void CollectedPuzzlePieceFliesToTheLevelPanelAndIsSaved()
         {
-            using var game = StartedLevel6();
+            using var game = Level("6");
             game.Do("click puzzle01(Clone)", "wait 0.2");
             var look = game.Look();
             Assert.Contains("FlyingPuzzle(Clone)/icon: puzzle", look);
