@@ -89,5 +89,19 @@ namespace Program.Tests
             game.WaitUntil(() => Coins == 220);
             Assert.False(Object<BungalowObject>().PathBlocked);
         }
+
+        [Fact]
+        public void PathGoesAroundAnOccupiedNodeAndThereIsNoneWhenTheGraphIsCut()
+        {
+            using var game = Level("6");
+            var nodes = new[] { new Vector2(0, 0), new Vector2(100, 0), new Vector2(100, 100), new Vector2(0, 100) }.Select(p => new Node(p)).ToArray();
+            var graph = new Graph();
+            for (int i = 0; i < 4; i++) graph.AddNode(nodes[i], nodes[(i + 1) % 4]);
+            nodes[1].IsFree = false;
+            Assert.Equal(new[] { nodes[0], nodes[3], nodes[2] }, OverseerController.I.GetPathForCharacter(nodes[0], nodes[2]));
+            graph.RemoveNode(nodes[3]);
+            Assert.Null(OverseerController.I.GetPathForCharacter(nodes[0], nodes[2]));
+            Assert.Equal(new[] { nodes[0], nodes[1], nodes[2] }, OverseerController.I.GetPathForCharacter(nodes[0], nodes[2], true));
+        }
     }
 }
