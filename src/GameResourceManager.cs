@@ -62,7 +62,12 @@ public class GameResourceManager : LocalSingletonBehaviour<GameResourceManager>
 
     public int GetUsedResources()
     {
-        return Resources.Where(x => IsRawResource(x.Type)).Sum(x => x.Count);
+        return RawCount(Resources);
+    }
+
+    private int RawCount(List<Resource> resources)
+    {
+        return resources.Where(x => IsRawResource(x.Type)).Sum(x => x.Count);
     }
 
     public int GetMaxAmountResources()
@@ -72,7 +77,7 @@ public class GameResourceManager : LocalSingletonBehaviour<GameResourceManager>
 
     public bool CanAddResources(List<Resource> resources)
     {
-        int count = resources.Where(x => IsRawResource(x.Type)).Sum(x => x.Count);
+        int count = RawCount(resources);
         return count == 0 || GetUsedResources() + count <= GetMaxAmountResources();
     }
 

@@ -28,7 +28,7 @@ public class MapManager : LocalSingletonBehaviour<MapManager>
                 yield return new WaitForSeconds(0.5f);
             }
         }
-        progress.LastCountStars = GlobalSingletonBehaviour<UserData>.I.GetEarnedStars();
+        progress.LastCountStars = stars;
         SetStarsCount(progress.LastCountStars);
     }
 

@@ -87,11 +87,15 @@ public static partial class Startup
         {
             Set(birds, $"bird{i}Prefab", Resources.Load<GameObject>($"Bird{i}"));
         }
-        Set(birds, "spawns", new[] { 900f, 750f }.Select(y => World<Transform>("BirdSpawn", birds.transform)).Select((t, i) => { t.position = new Vector3(2000, 900 - 150 * i); return t; }).ToArray());
+        Set(birds, "spawns", new[] { 900f, 750f }.Select(y =>
+        {
+            var spawn = World<Transform>("BirdSpawn", birds.transform);
+            spawn.position = new Vector3(2000, y);
+            return spawn;
+        }).ToArray());
 
         var guide = World<GuideManager>("GuideManager", root);
         Set(guide, "guideButton", Button("Guide", canvas, guide.OnButtonGuideClicked));
-        guide.GetComponent<GuideManager>();
         Set(guide, "panelGuide", PanelGuide(windows));
 
         var start = Window("PanelStart", windows);
@@ -237,9 +241,8 @@ public static partial class Startup
             return row;
         }).ToArray());
         var cells = Ui("Cells", panel.transform).transform;
-        var cell = Ui<SellCellItemUIElement>("Cell", cells, typeof(Button), typeof(GamePlayBlockItemUI));
+        var cell = Blockable(Ui<SellCellItemUIElement>("Cell", cells, typeof(Button)), GamePlayBlockItemUITypes.PanelSellSlotButton);
         cell.GetComponent<Button>().onClick.AddPersistentListener(cell.HandleClick);
-        Set(cell.GetComponent<GamePlayBlockItemUI>(), "types", new[] { GamePlayBlockItemUITypes.PanelSellSlotButton });
         Set(panel, "cellTemplate", cell.gameObject);
         Set(panel, "cellContent", cells);
         Set(panel, "costSoldSum", Blockable(Ui<TextMeshProUGUI>("Sum", panel.transform), GamePlayBlockItemUITypes.PanelSellSoldSum));

@@ -50,22 +50,22 @@ public class UserData : GlobalSingletonBehaviour<UserData>
 
     public bool GetLevel3StarsStatus(int level)
     {
-        return PlayerPrefs.GetInt($"level_3_stars_{level}") == 1;
+        return Flag($"level_3_stars_{level}");
     }
 
     public void SaveLevel3StarsStatus(int level, bool value)
     {
-        PlayerPrefs.SetInt($"level_3_stars_{level}", value ? 1 : 0);
+        SetFlag($"level_3_stars_{level}", value);
     }
 
     public bool GetPuzzleStatus(int level)
     {
-        return PlayerPrefs.GetInt($"puzzle_{level}") == 1;
+        return Flag($"puzzle_{level}");
     }
 
     public void SetPuzzleStatus(int level, bool value)
     {
-        PlayerPrefs.SetInt($"puzzle_{level}", value ? 1 : 0);
+        SetFlag($"puzzle_{level}", value);
     }
 
     public int GetSlotPrizeValue(SlotPrizeType prizeType)
@@ -85,39 +85,49 @@ public class UserData : GlobalSingletonBehaviour<UserData>
 
     public bool FirstSlotsSpin
     {
-        get => PlayerPrefs.GetInt("first_slots_spin", 1) == 1;
-        set => PlayerPrefs.SetInt("first_slots_spin", value ? 1 : 0);
+        get => Flag("first_slots_spin", true);
+        set => SetFlag("first_slots_spin", value);
     }
 
     public bool SlotsHintPanelShown
     {
-        get => PlayerPrefs.GetInt("slots_hint_shown") == 1;
-        set => PlayerPrefs.SetInt("slots_hint_shown", value ? 1 : 0);
+        get => Flag("slots_hint_shown");
+        set => SetFlag("slots_hint_shown", value);
     }
 
     public bool OpenEquipmentPanelShown
     {
-        get => PlayerPrefs.GetInt("open_equipment_shown") == 1;
-        set => PlayerPrefs.SetInt("open_equipment_shown", value ? 1 : 0);
+        get => Flag("open_equipment_shown");
+        set => SetFlag("open_equipment_shown", value);
     }
 
     public bool GetBuyBoostHintStatus()
     {
-        return PlayerPrefs.GetInt("buy_boost_hint") == 1;
+        return Flag("buy_boost_hint");
     }
 
     public void SetBuyBoostHintStatus(bool value)
     {
-        PlayerPrefs.SetInt("buy_boost_hint", value ? 1 : 0);
+        SetFlag("buy_boost_hint", value);
     }
 
     public bool GetAppearPanelBoostsHintStatus()
     {
-        return PlayerPrefs.GetInt("appear_boosts_hint") == 1;
+        return Flag("appear_boosts_hint");
     }
 
     public void SetAppearPanelBoostsHintStatus(bool value)
     {
-        PlayerPrefs.SetInt("appear_boosts_hint", value ? 1 : 0);
+        SetFlag("appear_boosts_hint", value);
+    }
+
+    private static bool Flag(string key, bool defaultValue = false)
+    {
+        return PlayerPrefs.GetInt(key, defaultValue ? 1 : 0) == 1;
+    }
+
+    private static void SetFlag(string key, bool value)
+    {
+        PlayerPrefs.SetInt(key, value ? 1 : 0);
     }
 }
