@@ -2,7 +2,8 @@
  * Reads the action table (Resources/Actions, columns key, needs, gives, seconds) once, on first
  * use, and answers what each action key needs, gives and how long it takes. Resource lists are
  * written as "Coin:30;Worker:1". Every call hands out fresh lists, so callers cannot change the
- * table.
+ * table. A key the table does not hold, such as the upgrade past a building's top level, needs and
+ * gives nothing and takes no time.
  */
 using System;
 using System.Collections.Generic;
@@ -69,7 +70,7 @@ public class ConfigManager
     private PlayerAction Find(string key)
     {
         if (key == null || !actions.TryGetValue(key, out PlayerAction action))
-            throw new KeyNotFoundException($"Action '{key}' is not in the action table");
+            return new PlayerAction();
 
         return action;
     }

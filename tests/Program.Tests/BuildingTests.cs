@@ -84,13 +84,22 @@ namespace Program.Tests
         }
 
         [Fact]
-        public void TopLevelBuildingCannotUpgrade()
+        public void UpgradesReachTheTopLevelAndTheLevelGoesOn()
         {
             using var game = Level("6");
-            var hut = Object<FishermansHutObject>();
-            hut.Upgrade = 4;
-            Assert.False(hut.CanUpgrade);
-            Assert.False(hut.UpgradeBuildingAction.Visible());
+            for (int level = 2; level <= 4; level++)
+            {
+                game.Order(Object<BambooThicketsObject>(), "icon_upgrade");
+                game.WaitUntil(() => Object<BambooThicketsObject>()?.Upgrade == level);
+            }
+            var top = Object<BambooThicketsObject>();
+            Assert.Equal(20, Coins);
+            Assert.False(top.CanUpgrade);
+            Assert.False(top.UpgradeBuildingAction.Visible());
+            var stone = Object<ObstacleStoneObject>();
+            game.Order(stone, "work_coin");
+            game.WaitUntil(() => !stone && Coins == 40);
+            Assert.Contains("workerCountText: 3/3", game.Look());
         }
     }
 }
