@@ -85,7 +85,10 @@ public static partial class Startup
             return Set(element, "bonusType", type);
         }).ToArray());
 
-        Button("Boosts", canvas, () => RENDATIA_WindowManager.I.OpenWindow(windowName: "PanelBoosts"));
+        // The shop's first opening runs the guided purchase of the first item, so the shop opens
+        // only when the stars pay for that item.
+        Button("Boosts", canvas, () => RENDATIA_WindowManager.I.OpenWindow(windowName: "PanelBoosts")).interactable =
+            GlobalSingletonBehaviour<UserData>.I.GetEarnedStars() >= costs[0];
         var panel = Window("PanelBoosts", windows, typeof(PanelBoosts)).GetComponent<PanelBoosts>();
         Set(panel, "items", types.Select((type, i) =>
         {

@@ -33,8 +33,9 @@ namespace Program.Tests
         [Fact]
         public void FirstVisitOffersOnlyTheFirstItemAndItsPurchaseClosesTheShop()
         {
-            using var game = new Game();
+            using var first = new Game();
             GlobalSingletonBehaviour<UserData>.I.AddEarnedStars(5);
+            using var game = first.Restart();
             game.Do("click Boosts");
             var shop = game.Look();
             Assert.Contains("PanelBuyBoostHint/Text", shop);
@@ -45,6 +46,16 @@ namespace Program.Tests
             game.WaitUntil(() => Bonuses.BonuseIsActive(Types.ProductionSpeed1));
             game.Do("click PanelBonusAppearHint/Ok");
             Assert.DoesNotContain("PanelBonusAppearHint", game.Look());
+        }
+
+        [Fact]
+        public void WithoutStarsForTheFirstItemTheShopStaysShutAndItsHintUnseen()
+        {
+            using var game = new Game();
+            game.Do("click Boosts");
+            Assert.Contains("Map/Canvas/Boosts (disabled)", game.Look());
+            Assert.DoesNotContain("PanelBoosts", game.Look());
+            Assert.False(GlobalSingletonBehaviour<UserData>.I.GetBuyBoostHintStatus());
         }
 
         [Fact]
