@@ -28,6 +28,19 @@ namespace Program.Tests
         }
 
         [Fact]
+        public void ChestGivesTheInputsOfAWorkshopTheLevelLacks()
+        {
+            using var game = Level("6");
+            Clear<ObstacleChestObject>(game, "work_coconut_flour");
+            game.WaitUntil(() => Count(Resource.Types.GreenCoconut) == 2);
+            game.Order(GameManager.I.BuildingObjectControllersObjects.First(x => x.BaseBuildingObject == null).BuildingPlace, "build_mill");
+            game.WaitUntil(() => Object<MillObject>() != null);
+            game.Order(Object<MillObject>(), "work_coconut_flour");
+            game.WaitUntil(() => Count(Resource.Types.CoconutFlour) == 3);
+            Assert.Equal(0, Count(Resource.Types.GreenCoconut));
+        }
+
+        [Fact]
         public void FullStorageStopsTheWorkUntilCancelled()
         {
             using var game = Level("6");
