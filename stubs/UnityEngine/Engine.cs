@@ -260,13 +260,40 @@ namespace UnityEngine
         public AnimatorControllerParameterType type;
     }
 
-    /// <summary>Keeps the bool parameters it is given; a blank animator has no controller parameters.</summary>
+    /// <summary>The controller's clip for a bool: while the bool is on it loops, and its event calls functionName once a loop.</summary>
+    internal sealed class AnimatorClip
+    {
+        public string parameter;
+        public string functionName;
+        public float length;
+    }
+
+    /// <summary>
+    /// Keeps the bool parameters it is given and plays the clips of the bools that are on, calling
+    /// each clip's event on its object's scripts; a blank animator has no parameters and no clips.
+    /// </summary>
     public sealed class Animator : Behaviour
     {
         private readonly Dictionary<string, bool> bools = new Dictionary<string, bool>();
+        private readonly Dictionary<string, float> clipTimes = new Dictionary<string, float>();
         public AnimatorControllerParameter[] parameters = new AnimatorControllerParameter[0];
+        internal AnimatorClip[] clips = new AnimatorClip[0];
         public void SetBool(string name, bool value) => bools[name] = value;
         public bool GetBool(string name) => bools.TryGetValue(name, out var v) && v;
+
+        /// <summary>Runs the clips on by deltaTime; a clip that is switched off starts again from its beginning.</summary>
+        internal void Advance(float deltaTime)
+        {
+            if (!isActiveAndEnabled) return;
+            foreach (var clip in clips)
+            {
+                float time = GetBool(clip.parameter) ? clipTimes.GetValueOrDefault(clip.parameter) + deltaTime : 0f;
+                for (; time >= clip.length && GetBool(clip.parameter); time -= clip.length)
+                    foreach (var mb in GetComponents<MonoBehaviour>())
+                        if (mb.isActiveAndEnabled) World.Send(mb, clip.functionName);
+                clipTimes[clip.parameter] = time;
+            }
+        }
     }
 
     public sealed class ParticleSystem : Component

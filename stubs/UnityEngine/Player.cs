@@ -75,6 +75,7 @@ namespace UnityEngine
             if (click) Input.mousePosition = ScreenPoint(click);
             World.RunStarts();
             World.RunMessage("Update");
+            World.RunAnimators();
             World.RunCoroutines(false);
             World.RunStarts();
             World.RunMessage("LateUpdate");

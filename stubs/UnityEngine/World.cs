@@ -1,5 +1,6 @@
 // Stand-in for the Unity engine: the live objects and the lifecycle messages (Awake, OnEnable, Start,
-// Update, LateUpdate, OnDisable, OnDestroy), found by name on each script as Unity finds them.
+// Update, LateUpdate, OnDisable, OnDestroy), found by name on each script as Unity finds them, and
+// the animators' clips played after Update.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -157,6 +158,12 @@ namespace UnityEngine
             foreach (var mb in Behaviours.ToArray())
                 if (mb.started && mb.enabled && !mb.destroyed && mb.gameObject.activeInHierarchy && Message(mb.GetType(), name) != null)
                     Send(mb, name);
+        }
+
+        internal static void RunAnimators()
+        {
+            foreach (var animator in Objects.ToArray().SelectMany(go => go.components.OfType<Animator>()).ToArray())
+                animator.Advance(deltaTime);
         }
 
         internal static void RunCoroutines(bool endOfFrame)

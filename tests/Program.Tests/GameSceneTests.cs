@@ -91,6 +91,16 @@ namespace Program.Tests
         }
 
         [Fact]
+        public void WorkerClearingTheStonePlaysItsMineSoundWhileItWorks()
+        {
+            using var game = Level("6");
+            var stone = Object<ObstacleStoneObject>();
+            game.Order(stone, "work_coin");
+            game.WaitUntil(() => UnityEngine.Player.Sounds.Contains("worker_mine"));
+            Assert.True(stone);
+        }
+
+        [Fact]
         public void PathGoesAroundAnOccupiedNodeAndThereIsNoneWhenTheGraphIsCut()
         {
             using var game = Level("6");
