@@ -63,7 +63,6 @@ namespace UnityEngine
             var copy = new GameObject(source.name, source.transform is RectTransform ? new[] { typeof(RectTransform) } : Type.EmptyTypes);
             copy.suspended = true;
             copy.SetActiveQuietly(source.activeSelf);
-            copy.tag = source.tag;
             map[source] = copy;
             var ts = source.transform;
             var tc = copy.transform;

@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine: coroutines and their yield instructions, Time, Input, Screen, Camera,
-// Debug, Application, PlayerPrefs, and the renderers, colliders and effects that keep plain state.
+// Debug, Application, PlayerPrefs, and the plain renderers, colliders and effects.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -90,9 +90,6 @@ namespace UnityEngine
         public static float deltaTime => World.deltaTime;
         public static float unscaledDeltaTime => World.unscaledDeltaTime;
         public static float time => World.time;
-        public static float unscaledTime => World.unscaledTime;
-        public static float realtimeSinceStartup => World.unscaledTime;
-        public static int frameCount => World.frame;
         public static float timeScale { get => World.timeScale; set => World.timeScale = value; }
     }
 
@@ -107,11 +104,9 @@ namespace UnityEngine
     public static class Input
     {
         internal static readonly HashSet<KeyCode> keysDown = new HashSet<KeyCode>();
-        internal static bool mouseDown, mouseUp;
+        internal static bool mouseDown;
 
-        public static Vector3 mousePosition { get; internal set; }
         public static bool GetMouseButtonDown(int button) => button == 0 && mouseDown;
-        public static bool GetMouseButtonUp(int button) => button == 0 && mouseUp;
         public static bool GetKeyDown(KeyCode key) => keysDown.Contains(key);
     }
 
@@ -125,8 +120,6 @@ namespace UnityEngine
     {
         public bool orthographic = true;
         public float orthographicSize = 540f;
-
-        public static Camera main => (Camera)FindObjectOfType(typeof(Camera));
 
         private float UnitsPerPixel => 2f * orthographicSize / Screen.height;
 
@@ -156,7 +149,6 @@ namespace UnityEngine
 
     public static class Debug
     {
-        public static void Log(object message) => Console.Error.WriteLine(message);
         public static void LogWarning(object message) => Console.Error.WriteLine("Warning: " + message);
         public static void LogError(object message) { Player.Errors.Add(message?.ToString()); Console.Error.WriteLine("Error: " + message); }
         public static void LogException(Exception e) => LogError(e);
@@ -188,12 +180,10 @@ namespace UnityEngine
 
         internal static void Reload() => values = null;
 
-        public static bool HasKey(string key) => Values.ContainsKey(key);
         public static int GetInt(string key, int defaultValue = 0) => Values.TryGetValue(key, out var v) && int.TryParse(v, out var i) ? i : defaultValue;
         public static string GetString(string key, string defaultValue = "") => Values.TryGetValue(key, out var v) ? v : defaultValue;
         public static void SetInt(string key, int value) => Set(key, value.ToString());
         public static void SetString(string key, string value) => Set(key, value);
-        public static void DeleteKey(string key) { Values.Remove(key); Save(); }
 
         private static void Set(string key, string value) { Values[key] = value; Save(); }
 
@@ -208,9 +198,7 @@ namespace UnityEngine
 
     public class Texture2D : Texture
     {
-        public Texture2D(int width, int height) { this.width = width; this.height = height; }
-        public int width { get; }
-        public int height { get; }
+        public Texture2D(int width, int height) { }
     }
 
     public sealed class Sprite : Object
@@ -235,12 +223,11 @@ namespace UnityEngine
         public void PlayOneShot(AudioClip clip) { if (clip) Player.Sounds.Add(clip.name); }
     }
 
-    /// <summary>Loads a local file; the request is done at once, and the texture of a missing or blank picture is blank.</summary>
+    /// <summary>A request that is done at once and reads nothing: its texture is a blank one named after the file.</summary>
     public sealed class WWW : YieldInstruction
     {
         public WWW(string url) => this.url = url;
         public string url { get; }
-        public bool isDone => true;
         public Texture2D texture => new Texture2D(1, 1) { name = Path.GetFileNameWithoutExtension(url) };
     }
 
@@ -249,7 +236,6 @@ namespace UnityEngine
     public sealed class SpriteRenderer : Renderer
     {
         public Sprite sprite;
-        public Color color = Color.white;
     }
 
     public enum AnimatorControllerParameterType { Float = 1, Int = 3, Bool = 4, Trigger = 9 }
@@ -279,7 +265,6 @@ namespace UnityEngine
         public AnimatorControllerParameter[] parameters = new AnimatorControllerParameter[0];
         internal AnimatorClip[] clips = new AnimatorClip[0];
         public void SetBool(string name, bool value) => bools[name] = value;
-        public bool GetBool(string name) => bools.TryGetValue(name, out var v) && v;
 
         /// <summary>Runs the clips on by deltaTime; a clip that is switched off starts again from its beginning.</summary>
         internal void Advance(float deltaTime)
@@ -287,8 +272,8 @@ namespace UnityEngine
             if (!isActiveAndEnabled) return;
             foreach (var clip in clips)
             {
-                float time = GetBool(clip.parameter) ? clipTimes.GetValueOrDefault(clip.parameter) + deltaTime : 0f;
-                for (; time >= clip.length && GetBool(clip.parameter); time -= clip.length)
+                float time = bools.GetValueOrDefault(clip.parameter) ? clipTimes.GetValueOrDefault(clip.parameter) + deltaTime : 0f;
+                for (; time >= clip.length && bools.GetValueOrDefault(clip.parameter); time -= clip.length)
                     foreach (var mb in GetComponents<MonoBehaviour>())
                         if (mb.isActiveAndEnabled) World.Send(mb, clip.functionName);
                 clipTimes[clip.parameter] = time;
@@ -298,9 +283,8 @@ namespace UnityEngine
 
     public sealed class ParticleSystem : Component
     {
-        public bool isPlaying { get; private set; }
-        public void Play() => isPlaying = true;
-        public void Stop() => isPlaying = false;
+        public void Play() { }
+        public void Stop() { }
     }
 
     public class Collider2D : Behaviour { }

@@ -9,14 +9,10 @@ namespace UnityEngine
 {
     public class Object
     {
-        private static int nextId;
-        private readonly int id = ++nextId;
         private string objectName;
         internal bool destroyed;
 
         public virtual string name { get => objectName; set => objectName = value; }
-
-        public int GetInstanceID() => id;
 
         public static implicit operator bool(Object o) => !(o is null) && !o.destroyed;
 
@@ -32,10 +28,8 @@ namespace UnityEngine
         public override string ToString() => $"{name} ({GetType().Name})";
 
         public static T Instantiate<T>(T original) where T : Object => (T)Copier.Copy(original, null, false, null);
-        public static T Instantiate<T>(T original, Transform parent) where T : Object => Instantiate(original, parent, false);
-        public static T Instantiate<T>(T original, Transform parent, bool instantiateInWorldSpace) where T : Object => (T)Copier.Copy(original, parent, instantiateInWorldSpace, null);
+        public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)Copier.Copy(original, parent, false, null);
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object => (T)Copier.Copy(original, null, true, (position, rotation));
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object => (T)Copier.Copy(original, parent, true, (position, rotation));
 
         public static void Destroy(Object obj) => Destroy(obj, 0f);
         public static void Destroy(Object obj, float t)
@@ -78,8 +72,6 @@ namespace UnityEngine
         internal bool keepOnLoad, isAsset, suspended;
         private bool active = true;
 
-        public GameObject() : this("New Game Object") { }
-
         public GameObject(string name, params Type[] components)
         {
             this.name = name;
@@ -98,8 +90,6 @@ namespace UnityEngine
 
         public Transform transform => (Transform)components[0];
         public GameObject gameObject => this;
-        public string tag { get; set; } = "Untagged";
-        public int layer { get; set; }
         public bool activeSelf => active;
         public bool activeInHierarchy => active && !isAsset && !suspended && !destroyed && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
 
@@ -163,25 +153,6 @@ namespace UnityEngine
             list.AddRange(go.GetComponents<T>());
             foreach (Transform child in go.transform) Collect(child.gameObject, includeInactive, list);
         }
-
-        public T GetComponentInParent<T>()
-        {
-            for (var t = transform; t != null; t = t.parent)
-            {
-                var c = t.gameObject.GetComponent<T>();
-                if (c != null) return c;
-            }
-            return default;
-        }
-
-        /// <summary>Finds an active object by name, or by a path of names separated by '/'.</summary>
-        public static GameObject Find(string name)
-        {
-            foreach (var go in World.Objects.ToArray())
-                if (go.activeInHierarchy && (go.name == name || World.PathOf(go).EndsWith("/" + name) || World.PathOf(go) == name))
-                    return go;
-            return null;
-        }
     }
 
     public class Component : Object
@@ -191,15 +162,11 @@ namespace UnityEngine
         public GameObject gameObject { get => owner; internal set => owner = value; }
         public Transform transform => owner.transform;
         public override string name { get => owner.name; set => owner.name = value; }
-        public string tag { get => owner.tag; set => owner.tag = value; }
 
         public T GetComponent<T>() => owner.GetComponent<T>();
-        public Component GetComponent(Type type) => owner.GetComponent(type);
         public T[] GetComponents<T>() => owner.GetComponents<T>();
         public T GetComponentInChildren<T>(bool includeInactive = false) => owner.GetComponentInChildren<T>(includeInactive);
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) => owner.GetComponentsInChildren<T>(includeInactive);
-        public T GetComponentInParent<T>() => owner.GetComponentInParent<T>();
-        public bool CompareTag(string value) => owner.tag == value;
     }
 
     public class Behaviour : Component
@@ -248,11 +215,6 @@ namespace UnityEngine
                 if (c.owner == this && c.routine == routine) c.Finish();
         }
 
-        public void StopCoroutine(Coroutine routine)
-        {
-            if (routine != null && routine.owner == this) routine.Finish();
-        }
-
         public void StopAllCoroutines()
         {
             foreach (var c in World.Coroutines)
@@ -271,7 +233,6 @@ namespace UnityEngine
     [AttributeUsage(AttributeTargets.Method)]
     public sealed class RuntimeInitializeOnLoadMethodAttribute : Attribute
     {
-        public RuntimeInitializeOnLoadMethodAttribute() { }
         public RuntimeInitializeOnLoadMethodAttribute(RuntimeInitializeLoadType loadType) => this.loadType = loadType;
         public RuntimeInitializeLoadType loadType { get; }
     }

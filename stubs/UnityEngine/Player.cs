@@ -70,9 +70,8 @@ namespace UnityEngine
             World.deltaTime = seconds * World.timeScale;
             World.unscaledTime += seconds;
             World.time += World.deltaTime;
-            Input.mouseDown = Input.mouseUp = click != null;
+            Input.mouseDown = click != null;
             Input.keysDown.UnionWith(keys);
-            if (click) Input.mousePosition = ScreenPoint(click);
             World.RunStarts();
             World.RunMessage("Update");
             World.RunAnimators();
@@ -84,16 +83,10 @@ namespace UnityEngine
             World.RunDestroys();
             inFrame = false;
             SceneManager.Apply();
-            Input.mouseDown = Input.mouseUp = false;
+            Input.mouseDown = false;
             Input.keysDown.Clear();
             keys.Clear();
             click = null;
-        }
-
-        private static Vector3 ScreenPoint(GameObject go)
-        {
-            if (go.transform is RectTransform || Camera.main == null) return go.transform.position;
-            return Camera.main.WorldToScreenPoint(go.transform.position);
         }
 
         private static void Pointer()
@@ -102,7 +95,7 @@ namespace UnityEngine
             {
                 if (hovered) Send<IPointerExitHandler>(hovered, "OnMouseExit", h => h.OnPointerExit(new PointerEventData()));
                 hovered = hover;
-                if (hovered) Send<IPointerEnterHandler>(hovered, "OnMouseEnter", h => h.OnPointerEnter(new PointerEventData { pointerEnter = hovered }));
+                if (hovered) Send<IPointerEnterHandler>(hovered, "OnMouseEnter", h => h.OnPointerEnter(new PointerEventData()));
             }
             if (hovered && hovered.activeInHierarchy) Message(hovered, "OnMouseOver");
             if (!click || !click.activeInHierarchy || Blocked(click)) return;
@@ -113,7 +106,7 @@ namespace UnityEngine
                 var handlers = t.GetComponents<IPointerClickHandler>().Where(h => !(h is Behaviour b) || b.isActiveAndEnabled).ToArray();
                 if (handlers.Length == 0) continue;
                 if (!Blocked(t.gameObject))
-                    foreach (var h in handlers) Try(() => h.OnPointerClick(new PointerEventData { position = Input.mousePosition }));
+                    foreach (var h in handlers) Try(() => h.OnPointerClick(new PointerEventData()));
                 break;
             }
         }

@@ -31,7 +31,6 @@ namespace UnityEngine
     public class UnityEvent : UnityEventBase
     {
         public void AddListener(UnityAction call) => runtime.Add(call);
-        public void RemoveListener(UnityAction call) => runtime.Remove(call);
         public void AddPersistentListener(UnityAction call) => persistent.Add(call);
         public void Invoke() => Call();
     }
@@ -39,8 +38,6 @@ namespace UnityEngine
     public class UnityEvent<T0> : UnityEventBase
     {
         public void AddListener(UnityAction<T0> call) => runtime.Add(call);
-        public void RemoveListener(UnityAction<T0> call) => runtime.Remove(call);
-        public void AddPersistentListener(UnityAction<T0> call) => persistent.Add(call);
         public void Invoke(T0 arg0) => Call(arg0);
     }
 }
@@ -54,11 +51,7 @@ namespace UnityEngine.EventSystems
 
     public class BaseEventData { }
 
-    public class PointerEventData : BaseEventData
-    {
-        public Vector2 position { get; set; }
-        public GameObject pointerEnter { get; set; }
-    }
+    public class PointerEventData : BaseEventData { }
 }
 
 namespace UnityEngine.UI

@@ -187,14 +187,6 @@ namespace UnityEngine
             }
         }
 
-        internal static string PathOf(GameObject go)
-        {
-            var t = go.transform;
-            var path = t.name;
-            for (t = t.parent; t != null; t = t.parent) path = t.name + "/" + path;
-            return path;
-        }
-
         internal static void Clear()
         {
             foreach (var go in Objects.Where(o => o.transform.parent == null).ToArray()) DestroyObject(go, true);

@@ -87,10 +87,13 @@ namespace Program.Tests
         [Fact]
         public void WithoutThiefsBonusKeepsTheScheduledThiefAway()
         {
-            using var game = new Game(new[] { "Game", "9" });
-            Bonuses.StartBonus(Types.WithoutThiefs);
-            game.Do("click Ok", "click Ground");
+            using var game = Game.Level("9");
             game.Wait(7);
+            Assert.NotNull(Object.FindObjectOfType<Thief>());
+            Bonuses.StartBonus(Types.WithoutThiefs);
+            using var again = game.Restart("Game", "9");
+            again.Do("click Ok", "click Ground");
+            again.Wait(7);
             Assert.True(LocalSingletonBehaviour<GameManager>.I.PassedTime > 5);
             Assert.Null(Object.FindObjectOfType<Thief>());
         }
