@@ -1,8 +1,8 @@
 /*
  * Spawns birds from a schedule of BirdSpawn entries, measured against the game's elapsed time.
  * DoInit must supply the schedule before Update runs. Each new whole second is checked once, and
- * every entry set for that second spawns a random one of three prefabs at a random spawn point,
- * passing on its Drop flag.
+ * every entry set for that second, or for one skipped since the last check, spawns a random one of
+ * three prefabs at a random spawn point, passing on its Drop flag.
  */
 using System.Collections;
 using System.Collections.Generic;
@@ -44,7 +44,7 @@ public class BirdSpawner : LocalSingletonBehaviour<BirdSpawner>
 
     private void CheckBirdSpawns(int seconds)
     {
-        IEnumerable<BirdSpawn> valid = birdSpawns.Where(x => x.Seconds == seconds);
+        IEnumerable<BirdSpawn> valid = birdSpawns.Where(x => x.Seconds > currentSeconds && x.Seconds <= seconds);
         foreach(BirdSpawn birdSpawn in valid)
         {
             SpawnBird(birdSpawn);

@@ -326,7 +326,7 @@ public class BungalowObject : BuildingObject, IIdleProductionObject, IStuckWithF
         {
             OnUpgrade(action.Key, Upgrade + 1);
         }
-        else if (action is BreakTownHallAction)
+        else if (action is BreakBuildingAction)
         {
             PreDestroyBuilding();
         }

@@ -13,7 +13,7 @@ public class FlyingStarElement : MonoBehaviour
 
     public IEnumerator DoFly(Vector2 from, Transform to)
     {
-        if (to.position.Equals((Vector3)from))
+        if (((Vector2)to.position).Equals(from))
         {
             yield break;
         }

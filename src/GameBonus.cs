@@ -39,14 +39,14 @@ public class GameBonus
     }
 
     /// <summary>
-    /// Moves the start to now and carries over the remaining time: duration 1800 with 600 passed,
-    /// plus 1800, becomes 3000 from now.
+    /// Moves the start to now and carries over the remaining time, none once it has run out:
+    /// duration 1800 with 600 passed, plus 1800, becomes 3000 from now.
     /// </summary>
     public void AddDuration(int duration)
     {
         var passedTime = PassedTime();
         UsedTime = DateTime.UtcNow;
-        Duration = Mathf.Clamp(Duration - passedTime + duration, 0, int.MaxValue);
+        Duration = Mathf.Clamp(Duration - passedTime, 0, int.MaxValue) + duration;
     }
 
     public int PassedTime()

@@ -1,6 +1,6 @@
 /*
- * Hide and Show switch the enabled flag of every SpriteRenderer found on the object and its
- * children.
+ * Hide and Show switch the enabled flag of every SpriteRenderer found on the object and, with
+ * withChilds, its children.
  */
 using UnityEngine;
 
@@ -10,21 +10,23 @@ public static class GameObjectExtensions
 	{
 		// GetComponentsInChildren is called without includeInactive, so renderers on inactive
 		// children are not found.
-		foreach (var spriteRenderer in gameObject.GetComponentsInChildren<SpriteRenderer>())
+		foreach (var spriteRenderer in withChilds ? gameObject.GetComponentsInChildren<SpriteRenderer>() : gameObject.GetComponents<SpriteRenderer>())
 		{
 			spriteRenderer.enabled = false;
 		}
 
-		gameObject.GetComponent<SpriteRenderer>().enabled = false;
+		if (gameObject.GetComponent<SpriteRenderer>() != null)
+			gameObject.GetComponent<SpriteRenderer>().enabled = false;
 	}
 
 	public static void Show(this GameObject gameObject, bool withChilds = true)
 	{
-		foreach (var spriteRenderer in gameObject.GetComponentsInChildren<SpriteRenderer>())
+		foreach (var spriteRenderer in withChilds ? gameObject.GetComponentsInChildren<SpriteRenderer>() : gameObject.GetComponents<SpriteRenderer>())
 		{
 			spriteRenderer.enabled = true;
 		}
 
-		gameObject.GetComponent<SpriteRenderer>().enabled = true;
+		if (gameObject.GetComponent<SpriteRenderer>() != null)
+			gameObject.GetComponent<SpriteRenderer>().enabled = true;
 	}
 }

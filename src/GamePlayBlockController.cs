@@ -48,7 +48,7 @@ public class GamePlayBlockController : LocalSingletonBehaviour<GamePlayBlockCont
         if (allObjectsBlocked) {
             return true;
         }
-		if (blockedObjectTypes.Contains(@object.GetType())) {
+		if (blockedObjectTypes.Any(x => x.IsInstanceOfType(@object))) {
 			return true;
 		}
 		if (@object is BuildingObject) {
@@ -63,6 +63,9 @@ public class GamePlayBlockController : LocalSingletonBehaviour<GamePlayBlockCont
 
     public void BlockAllUI() {
         allUIBlocked = true;
+        foreach (var itemUI in availableToBlockUIItems) {
+            itemUI.Blocked = true;
+        }
     }
 
     public void BlockObject(BaseInObject @object) {
@@ -112,6 +115,9 @@ public class GamePlayBlockController : LocalSingletonBehaviour<GamePlayBlockCont
 
     public void UnblockAllUI() {
         allUIBlocked = false;
+        foreach (var itemUI in availableToBlockUIItems) {
+            itemUI.Blocked = false;
+        }
     }
 
     public void UnblockObject(BaseInObject @object) {

@@ -58,6 +58,7 @@ public class GuideManager : LocalSingletonBehaviour<GuideManager>
 
             Texture2D texture = localFile.texture;
             guideItem.Image = texture;
+            localFile.Dispose();
         }
     }
 

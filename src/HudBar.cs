@@ -34,7 +34,7 @@ public class HudBar : MonoBehaviour
     {
         if (pulsatingCoroutine != null)
         {
-            StopCoroutine(pulsatingCoroutine);
+            CoroutineRunner<LocalCoroutineRunner>.BrakeCoroutine(pulsatingCoroutine);
             pulsatingCoroutine = null;
         }
 

@@ -511,6 +511,8 @@ public class Tutorial01 : BaseTutorial
         LocalSingletonBehaviour<GameGUIManager>.I.PanelActions.OnItemsUpdated -= DelayOnCoconutFarmSelected;
         LocalSingletonBehaviour<OverseerController>.I.OnObjectAddedInOrder -= OnCoconutFarmAddedInOrder;
         LocalSingletonBehaviour<OverseerController>.I.OnArriveHomeEvent -= CoconutFarm_OnArriveHomeEvent;
+        coconutFarmObject1.OnUseStart -= CoconutFarm_OnUseStart;
+        coconutFarmObject1.OnUseEnd -= CoconutFarm_OnUseEnd;
 
         LocalSingletonBehaviour<InteractObjectController>.I.OnObjectSelected -= OnCoconutFarmSelected2;
         LocalSingletonBehaviour<GameGUIManager>.I.PanelActions.OnItemsUpdated -= DelayOnCoconutFarmSelected2;
@@ -520,6 +522,7 @@ public class Tutorial01 : BaseTutorial
         LocalSingletonBehaviour<InteractObjectController>.I.OnObjectSelected -= OnCoconutFarmSelected3;
         LocalSingletonBehaviour<InteractObjectController>.I.OnObjectSelected -= OnTradingPostSelected;
         LocalSingletonBehaviour<GameGUIManager>.I.PanelActions.OnItemsUpdated -= DelayOnCoconutFarmSelected3;
+        LocalSingletonBehaviour<GameGUIManager>.I.PanelActions.OnItemsUpdated -= DelayOnTradingPostSelected;
 
         LocalSingletonBehaviour<InteractObjectController>.I.OnActionClicked -= OnSellActionClicked;
         LocalSingletonBehaviour<RENDATIA.RENDATIA_WindowManager>.I.GetWindow("PanelSell").GetComponent<PanelSell>().OnSold -= OnPanelSellSold;

@@ -49,11 +49,14 @@ public class Tutorial04 : BaseTutorial
 
     private void OnCleaningShopSelected(ISelectableObject cleaningShop)
     {
-		LocalSingletonBehaviour<InteractObjectController>.I.OnObjectSelected -= OnCleaningShopSelected;
-        HideLastArrow();
-        LocalSingletonBehaviour<GamePlayBlockController>.I.BlockObject(cleaningShop as BaseInObject);
+		if (cleaningShop != null && cleaningShop is CleaningShopObject)
+		{
+			LocalSingletonBehaviour<InteractObjectController>.I.OnObjectSelected -= OnCleaningShopSelected;
+			HideLastArrow();
+			LocalSingletonBehaviour<GamePlayBlockController>.I.BlockObject(cleaningShop as BaseInObject);
 
-        LocalSingletonBehaviour<GameGUIManager>.I.PanelActions.OnItemsUpdated += DelayCleaningShopSelected;
+			LocalSingletonBehaviour<GameGUIManager>.I.PanelActions.OnItemsUpdated += DelayCleaningShopSelected;
+		}
     }
 
 	private void DelayCleaningShopSelected()

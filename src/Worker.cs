@@ -191,7 +191,7 @@ public class Worker : BaseCharacter
 
     void LateUpdate()
     {
-        if (IsRun() && ResourceIcon)
+        if (IsRun() && resourceIcon)
         {
             ResourceIcon.transform.position = transform.position + offsetResourceIcon;
         }

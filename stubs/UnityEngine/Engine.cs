@@ -223,9 +223,10 @@ namespace UnityEngine
         public void PlayOneShot(AudioClip clip) { if (clip) Player.Sounds.Add(clip.name); }
     }
 
-    /// <summary>A request that is done at once and reads nothing: its texture is a blank one named after the file.</summary>
-    public sealed class WWW : YieldInstruction
+    /// <summary>A request that is done at once and reads nothing: its texture is a blank one named after the file, and it holds nothing to release.</summary>
+    public sealed class WWW : YieldInstruction, IDisposable
     {
+        public void Dispose() { }
         public WWW(string url) => this.url = url;
         public string url { get; }
         public Texture2D texture => new Texture2D(1, 1) { name = Path.GetFileNameWithoutExtension(url) };

@@ -72,6 +72,13 @@ namespace Program.Tests
             look = game.Look();
             Assert.DoesNotContain("PathMarker", look);
             Assert.DoesNotContain("PanelPathBlocked", look);
+            game.Do("click Ground");
+            game.Click(bungalow);
+            var pulse = UnityEngine.Object.FindObjectsOfType<UnityEngine.UI.Image>().Single(x => x.sprite != null && x.sprite.name == "no_path").transform;
+            bungalow.StopNoPathPulsate();
+            var scale = pulse.localScale;
+            game.Wait(0.5f);
+            Assert.Equal(scale, pulse.localScale);
         }
 
         [Fact]

@@ -44,6 +44,18 @@ namespace Program.Tests
         }
 
         [Fact]
+        public void Level4TutorialWaitsForTheCleaningShopThroughAGroundClick()
+        {
+            using var game = Level("4");
+            game.Wait(4);
+            Assert.Contains("Hint(Clone)/text: Select the cleaning shop.", game.Look());
+            game.Do("click Ground", "wait 0.5");
+            Assert.Contains("Arrow(Clone)", game.Look());
+            game.Do("click cleaning_shop01(Clone)", "wait 0.5");
+            Assert.Contains("Hint(Clone)/text: Click here to make coconut pulp.", game.Look());
+        }
+
+        [Fact]
         public void BlockedObjectsRefuseClicksAndHoverUntilUnblocked()
         {
             using var game = Level("6");
@@ -85,6 +97,12 @@ namespace Program.Tests
             Block.UnblockUI(GamePlayBlockItemUITypes.PanelActionWorkButton);
             game.Wait(0.1f);
             Assert.Contains("Work(Clone) work_fish\n", game.Look());
+            Block.BlockAllUI();
+            game.Wait(0.1f);
+            Assert.Contains("Right/Upgrade icon_upgrade (disabled)", game.Look());
+            Block.UnblockAllUI();
+            game.Wait(0.1f);
+            Assert.Contains("Right/Upgrade icon_upgrade\n", game.Look());
         }
 
         [Fact]

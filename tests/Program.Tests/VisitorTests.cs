@@ -37,6 +37,17 @@ namespace Program.Tests
         }
 
         [Fact]
+        public void ThiefChasedOffBeforeItComesOnScreenTakesItsWarningIconAway()
+        {
+            using var game = Level("6");
+            game.Do("key R", "wait 0.3", "click Thief(Clone)");
+            var thief = UnityEngine.Object.FindObjectOfType<Thief>();
+            game.WaitUntil(() => !thief);
+            game.Wait(0.1f);
+            Assert.DoesNotContain("DangerousIcon", game.Look());
+        }
+
+        [Fact]
         public void ClickOnADroppingBirdGivesAFeatherAndTheBirdDiesAtItsLifetime()
         {
             using var game = Level("6");

@@ -29,7 +29,7 @@ namespace Zalmero.MedievalVillageDefenders
 
         /// <summary>
         /// This is the schedule set by DoInit. Each entry's Count thieves start when the
-        /// whole-second clock equals its Seconds.
+        /// whole-second clock reaches its Seconds.
         /// </summary>
         private ThiefSpawn[] thiefSpawns;
         private List<Thief> thiefs = new List<Thief>();
@@ -72,7 +72,7 @@ namespace Zalmero.MedievalVillageDefenders
 
         private void CheckThiefSpawns(int seconds)
         {
-            foreach (var spawn in thiefSpawns.Where(x => x.Seconds == seconds))
+            foreach (var spawn in thiefSpawns.Where(x => x.Seconds > currentSeconds && x.Seconds <= seconds))
             {
                 StartCoroutine(DelayThiefSpawn(spawn.Count));
             }
@@ -147,7 +147,7 @@ namespace Zalmero.MedievalVillageDefenders
 
         private IEnumerator HandleDangerousIcon(GameObject thief, GameObject dangerousIcon)
         {
-            while (ThiefIsOutScreen(thief, out Vector2 thiefScreenPoint))
+            while (thief != null && ThiefIsOutScreen(thief, out Vector2 thiefScreenPoint))
             {
                 var iconPoint = thiefScreenPoint;
 
