@@ -21,9 +21,9 @@ public class BakeryObject : ProductionBuildingObject
     {
         // The upgrade cap comes from the build action whose ObjectName matches this one. If no
         // such action is listed, the current Upgrade value is used instead.
-        BuildObjectAction baseAction = (BuildObjectAction)objectActions
+        BuildObjectAction buildAction = (BuildObjectAction)objectActions
             .FirstOrDefault(x => (x is BuildObjectAction) && x.ObjectName == ObjectName);
-        UpgradeBuildingAction = new UpgradeBakeryAction { BuildingObject = this, MaxLevel = baseAction == null ? Upgrade : baseAction.MaxLevel};
+        UpgradeBuildingAction = new UpgradeBakeryAction { BuildingObject = this, MaxLevel = buildAction == null ? Upgrade : buildAction.MaxLevel};
 
         this.objectActions.AddRange(new List<BaseObjectAction>
         {

@@ -53,10 +53,10 @@ public class BambooThicketsObject : ProductionBuildingObject, IIdleProductionObj
     private HudBar IdleWorkBar {
         get {
             if (this.idleWorkBar == null) {
-                UnityEngine.GameObject gameObject = UnityEngine.Object.Instantiate<UnityEngine.GameObject>(this.idleWorkbarPrefab, LocalSingletonBehaviour<GameManager>.I.CanvasUI.transform);
-                this.idleWorkBar = gameObject.GetComponent<HudBar>();
+                UnityEngine.GameObject barObject = UnityEngine.Object.Instantiate<UnityEngine.GameObject>(this.idleWorkbarPrefab, LocalSingletonBehaviour<GameManager>.I.CanvasUI.transform);
+                this.idleWorkBar = barObject.GetComponent<HudBar>();
                 this.idleWorkBar.transform.position = this.transform.position + (UnityEngine.Vector3)this.offsetWorkBar;
-                gameObject.SetActive(false);
+                barObject.SetActive(false);
             }
             return this.idleWorkBar;
         }
@@ -276,8 +276,8 @@ public class BambooThicketsObject : ProductionBuildingObject, IIdleProductionObj
     }
 
     private UnityEngine.Sprite GetGrowingSprite() {
-        float timePercent = this.growingTimeDown / this.growingDuration * (this.growingStageSprites.Length - 1);
-        int index = UnityEngine.Mathf.FloorToInt(timePercent);
+        float stagePosition = this.growingTimeDown / this.growingDuration * (this.growingStageSprites.Length - 1);
+        int index = UnityEngine.Mathf.FloorToInt(stagePosition);
         return this.growingStageSprites[index];
     }
 }

@@ -218,9 +218,9 @@ public abstract class BuildingObject : BaseInObject, ISelectableObject
             action is RepairBuildingAction)
         {
             BuildInstanceEffect.SetActive(value);
-            foreach (var s in objectSpriteRenderers)
+            foreach (var spriteRenderer in objectSpriteRenderers)
             {
-                s.enabled = !value;
+                spriteRenderer.enabled = !value;
             }
         }
         else
@@ -228,9 +228,9 @@ public abstract class BuildingObject : BaseInObject, ISelectableObject
             if (value == false)
             {
                 BuildInstanceEffect.SetActive(value);
-                foreach (var s in objectSpriteRenderers)
+                foreach (var spriteRenderer in objectSpriteRenderers)
                 {
-                    s.enabled = !value;
+                    spriteRenderer.enabled = !value;
                 }
             }
         }

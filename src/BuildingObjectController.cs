@@ -136,14 +136,14 @@ public class BuildingObjectController : MonoBehaviour
     private void SpawnObject()
     {
         Vector3 spawnPosition = Vector2.zero;
-        Quaternion q = Quaternion.identity;
+        Quaternion rotation = Quaternion.identity;
         Node node = new Node(Vector2.zero);
         bool flip = false;
 
         spawnPosition = BaseBuildingObject != null
             ? BaseBuildingObject.transform.position
             : BuildingPlace.transform.position;
-        q = BaseBuildingObject != null ? BaseBuildingObject.transform.rotation : BuildingPlace.transform.rotation;
+        rotation = BaseBuildingObject != null ? BaseBuildingObject.transform.rotation : BuildingPlace.transform.rotation;
         node = BaseBuildingObject != null ? BaseBuildingObject.Node : BuildingPlace.Node;
         flip = BaseBuildingObject != null ? BaseBuildingObject.LayerObject.Flip : BuildingPlace.LayerObject.Flip;
         var customData = (object) null;
@@ -158,7 +158,7 @@ public class BuildingObjectController : MonoBehaviour
         string targetKey = $"{ObjectKey}{UpgradeValue:00}";
         BaseBuildingObject =
             LocalSingletonBehaviour<GameManager>.I.SpawnObject(targetKey,
-                spawnPosition, q, node, flip).GetComponent<BuildingObject>();
+                spawnPosition, rotation, node, flip).GetComponent<BuildingObject>();
         BaseBuildingObject.OnSuccessUpgrade += BaseBuildObject_OnSuccessUpgrade;
         BaseBuildingObject.PreSuccessDestroy += BaseBuildObject_PreSuccessDestroy;
 
@@ -170,9 +170,9 @@ public class BuildingObjectController : MonoBehaviour
         LocalSingletonBehaviour<GameManager>.I.AddObject(BaseBuildingObject);
     }
 
-    private void Building_OnBuilt(string objectKey)
+    private void Building_OnBuilt(string actionKey)
     {
-        ObjectKey = objectKey.GetObjectKeyFromActionKey();
+        ObjectKey = actionKey.GetObjectKeyFromActionKey();
         UpgradeValue = 1;
         lastObjectKey = ObjectKey;
         if (BaseBuildingObject != null)
@@ -184,7 +184,7 @@ public class BuildingObjectController : MonoBehaviour
         LocalSingletonBehaviour<GameManager>.I.HandleSuccessBuildBuilding(this);
     }
 
-    private void BaseBuildObject_OnSuccessUpgrade(BuildingObject @object, int upgrade)
+    private void BaseBuildObject_OnSuccessUpgrade(BuildingObject building, int upgrade)
     {
         BaseBuildingObject.OnSuccessUpgrade -= BaseBuildObject_OnSuccessUpgrade;
         UpgradeValue = upgrade;
@@ -197,9 +197,9 @@ public class BuildingObjectController : MonoBehaviour
         LocalSingletonBehaviour<GameManager>.I.HandleSuccessUpgradeBuilding(this);
     }
 
-    private void BaseBuildObject_PreSuccessDestroy(BuildingObject @object)
+    private void BaseBuildObject_PreSuccessDestroy(BuildingObject building)
     {
-        PreSuccessDestroy(@object);
+        PreSuccessDestroy(building);
         UpgradeValue = 0;
         Destroy(BaseBuildingObject.gameObject);
         LocalSingletonBehaviour<GameManager>.I.HandleSuccessDestroyBuilding(this);
