@@ -96,9 +96,7 @@ public class BaseObjectAction
             if (NeedWorkers == false)
                 return new List<Resource>();
 
-            var resources = ConfigManager.Instance.GetPlayerAction(Key).GiveResources;
-
-            return resources;
+            return ConfigManager.Instance.GetPlayerAction(Key).GiveResources;
         }
     }
     public virtual List<Resource> NeedResources

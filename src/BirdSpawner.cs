@@ -61,7 +61,6 @@ public class BirdSpawner : LocalSingletonBehaviour<BirdSpawner>
 
     private GameObject GetRandomPrefab()
     {
-        var list = new List<GameObject>() { bird1Prefab, bird2Prefab, bird3Prefab };
-        return list.Random();
+        return new List<GameObject>() { bird1Prefab, bird2Prefab, bird3Prefab }.Random();
     }
 }

@@ -146,7 +146,7 @@ public class BuildingObjectController : MonoBehaviour
         rotation = BaseBuildingObject != null ? BaseBuildingObject.transform.rotation : BuildingPlace.transform.rotation;
         node = BaseBuildingObject != null ? BaseBuildingObject.Node : BuildingPlace.Node;
         flip = BaseBuildingObject != null ? BaseBuildingObject.LayerObject.Flip : BuildingPlace.LayerObject.Flip;
-        var customData = (object) null;
+        object customData = null;
 
         if (BaseBuildingObject != null && BaseBuildingObject.gameObject != null)
         {
