@@ -142,13 +142,13 @@ public class GameManager : LocalSingletonBehaviour<GameManager>
         }
 
         int index = -1;
-        var targetElement = ObjectKeys.FirstOrDefault(x => objectLayer.LayerObjectContainer.Objects[x].Type == ObjectTemplateType.Town_hall
+        var townHallKey = ObjectKeys.FirstOrDefault(x => objectLayer.LayerObjectContainer.Objects[x].Type == ObjectTemplateType.Town_hall
                                                     && objectLayer.LayerObjectContainer.Objects[x].SettingsItems[0].Count > 0
                                                     && objectLayer.LayerObjectContainer.Objects[x].SettingsItems[0][0].Type == 20);
 
-        if (!string.IsNullOrEmpty(targetElement))
+        if (!string.IsNullOrEmpty(townHallKey))
         {
-            index = ObjectKeys.IndexOf(targetElement);
+            index = ObjectKeys.IndexOf(townHallKey);
         }
 
         if (index >= 0)
@@ -172,14 +172,14 @@ public class GameManager : LocalSingletonBehaviour<GameManager>
                 PuzzleObjectExists = true;
             }
 
-            ObstacleObject obst = currentObject.GetComponent<ObstacleObject>();
-            if (obst != null && obst.ObjectActions.Count > 0 && obst.ObjectActions[0] is BreakObstacleAction)
+            ObstacleObject obstacle = currentObject.GetComponent<ObstacleObject>();
+            if (obstacle != null && obstacle.ObjectActions.Count > 0 && obstacle.ObjectActions[0] is BreakObstacleAction)
             {
                 List<Resource> resNeed = GetObjectResources(objectLayer.LayerObjectContainer.Objects[objectKey].SettingsItems[0]);
                 List<Resource> resGive = GetObjectResources(objectLayer.LayerObjectContainer.Objects[objectKey].SettingsItems[1]);
-                resNeed.Add(new Resource(Resource.Types.Worker, obst.ObjectActions[0].CountNeedWorkers));
-                (obst.ObjectActions[0] as BreakObstacleAction).SetOverrideNeedResources(resNeed);
-                (obst.ObjectActions[0] as BreakObstacleAction).SetOverrideGiveResources(resGive);
+                resNeed.Add(new Resource(Resource.Types.Worker, obstacle.ObjectActions[0].CountNeedWorkers));
+                (obstacle.ObjectActions[0] as BreakObstacleAction).SetOverrideNeedResources(resNeed);
+                (obstacle.ObjectActions[0] as BreakObstacleAction).SetOverrideGiveResources(resGive);
             }
 
             if (currentObject.GetComponent<MarketPlace>() != null || currentObject.GetComponent<BuildingPlace>() != null || currentObject.GetComponent<BuildingObject>() != null)
@@ -275,10 +275,10 @@ public class GameManager : LocalSingletonBehaviour<GameManager>
         List<PuzzleObject> puzzleObjects = GetObjects<PuzzleObject>();
         if (puzzleObjects.Count > 1)
         {
-            PuzzleObject currentplayer = puzzleObjects.Random();
+            PuzzleObject keptPuzzleObject = puzzleObjects.Random();
             foreach (PuzzleObject puzzleObject in puzzleObjects)
             {
-                if (puzzleObject != currentplayer)
+                if (puzzleObject != keptPuzzleObject)
                 {
                     Destroy(puzzleObject.gameObject);
                     Objects.Remove(puzzleObject.Node);
@@ -333,8 +333,7 @@ public class GameManager : LocalSingletonBehaviour<GameManager>
                 type = (Resource.Types)item.Type;
             }
 
-            Resource resource = new Resource(type, count);
-            list.Add(resource);
+            list.Add(new Resource(type, count));
         }
         return list;
     }
@@ -666,10 +665,10 @@ public class GameManager : LocalSingletonBehaviour<GameManager>
 
         if (result == null)
         {
-            BaseInObject bo = Objects.Values.FirstOrDefault(x => x is BuildingPlace && (x as BuildingPlace).BuildingObjectController.BaseBuildingObject is T);
-            if (bo != null)
+            BaseInObject place = Objects.Values.FirstOrDefault(x => x is BuildingPlace && (x as BuildingPlace).BuildingObjectController.BaseBuildingObject is T);
+            if (place != null)
             {
-                result = (T)(BaseInObject)((bo as BuildingPlace).BuildingObjectController.BaseBuildingObject);
+                result = (T)(BaseInObject)((place as BuildingPlace).BuildingObjectController.BaseBuildingObject);
             }
         }
 
@@ -681,14 +680,13 @@ public class GameManager : LocalSingletonBehaviour<GameManager>
         var list = new List<T>();
         foreach (var item in Objects.Values.Where(x => x is T))
         {
-            T result = (T)item;
-            list.Add(result);
+            list.Add((T)item);
         }
 
         foreach (var item in Objects.Values.Where(x => x is BuildingPlace && (x as BuildingPlace).BuildingObjectController.BaseBuildingObject is T))
         {
-            BaseInObject bo = (item as BuildingPlace).BuildingObjectController.BaseBuildingObject;
-            list.Add((T)bo);
+            BaseInObject buildingObject = (item as BuildingPlace).BuildingObjectController.BaseBuildingObject;
+            list.Add((T)buildingObject);
         }
 
         return list;
