@@ -144,7 +144,7 @@ public class GameManager : LocalSingletonBehaviour<GameManager>
         int index = -1;
         var townHallKey = ObjectKeys.FirstOrDefault(x => objectLayer.LayerObjectContainer.Objects[x].Type == ObjectTemplateType.Town_hall
                                                     && objectLayer.LayerObjectContainer.Objects[x].SettingsItems[0].Count > 0
-                                                    && objectLayer.LayerObjectContainer.Objects[x].SettingsItems[0][0].Type == 20);
+                                                    && objectLayer.LayerObjectContainer.Objects[x].SettingsItems[0][0].Type == (int)BuildingType.TownHall);
 
         if (!string.IsNullOrEmpty(townHallKey))
         {
