@@ -190,8 +190,8 @@ public class GamePlayBlockController : LocalSingletonBehaviour<GamePlayBlockCont
     public List<BaseInObject> GetAllObjects() {
         List<BaseInObject> listBaseInObjects = new List<BaseInObject>();
 
-		foreach (var gameObject in GameManager.I.SimpleObjects) {
-            listBaseInObjects.Add(gameObject);
+		foreach (var simpleObject in GameManager.I.SimpleObjects) {
+            listBaseInObjects.Add(simpleObject);
 		}
 
 		foreach (var buildingObjectController in GameManager.I.BuildingObjectControllersObjects) {
@@ -301,24 +301,24 @@ public class GamePlayBlockController : LocalSingletonBehaviour<GamePlayBlockCont
 				BuildingObjectController temp;
 				for (int i = 0; i < result.Count; i++) {
 					for (int j = 0; j < result.Count - 1; j++) {
-						BaseInObject objectController = result[j].BaseBuildingObject;
-						if (objectController == null) {
-							objectController = result[j].BuildingPlace;
+						BaseInObject currentObject = result[j].BaseBuildingObject;
+						if (currentObject == null) {
+							currentObject = result[j].BuildingPlace;
 						}
-						if (objectController == null) {
+						if (currentObject == null) {
 							continue;
 						}
 
-						BaseInObject nextObjectController = result[j + 1].BaseBuildingObject;
-						if (nextObjectController == null) {
-							nextObjectController = result[j + 1].BuildingPlace;
+						BaseInObject nextObject = result[j + 1].BaseBuildingObject;
+						if (nextObject == null) {
+							nextObject = result[j + 1].BuildingPlace;
 						}
-						if (nextObjectController == null) {
+						if (nextObject == null) {
 							continue;
 						}
 
-						float distance = Vector2.Distance(objectController.Node.Position, desiredPosition);
-						float nextDistance = Vector2.Distance(nextObjectController.Node.Position, desiredPosition);
+						float distance = Vector2.Distance(currentObject.Node.Position, desiredPosition);
+						float nextDistance = Vector2.Distance(nextObject.Node.Position, desiredPosition);
 						if (distance > nextDistance) {
 							temp = result[j + 1];
 							result[j + 1] = result[j];
