@@ -42,7 +42,7 @@ public class FlyingPuzzleUI : MonoBehaviour
         float curr_distance = 0;
 
         Vector3 delta = Vector3.zero;
-        Vector3 res = Vector3.zero;
+        Vector3 curvePoint = Vector3.zero;
 
         // This is a safety stop in case the curve point drifts away from the target instead of
         // converging on it.
@@ -61,20 +61,20 @@ public class FlyingPuzzleUI : MonoBehaviour
             delta = dir * speed * Time.deltaTime;
             curr_distance += delta.magnitude;
 
-            res = Utils.GetBezier2Point(from, middle_pnt, to, curr_distance / distance);
+            curvePoint = Utils.GetBezier2Point(from, middle_pnt, to, curr_distance / distance);
 
-            forvard = res - transform.position;
+            forvard = curvePoint - transform.position;
             forvard.Normalize();
 
-            transform.position = res;
+            transform.position = curvePoint;
 
-            if (Vector3.Distance(res, to) < 25f)
+            if (Vector3.Distance(curvePoint, to) < 25f)
             {
                 transform.position = to;
                 break;
             }
 
-            if (Vector3.Distance(res, to) >= maxDistanceError)
+            if (Vector3.Distance(curvePoint, to) >= maxDistanceError)
             {
                 transform.position = to;
                 break;
