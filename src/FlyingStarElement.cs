@@ -41,7 +41,7 @@ public class FlyingStarElement : MonoBehaviour
             // The curve parameter is distance travelled over the current straight-line distance,
             // so it reaches 1 sooner if the target moves closer.
             curr_distance += move.magnitude;
-            new_pos = Utils.GetBezier2Point(from, middle_pnt, (Vector3)(Vector2)to.position, curr_distance / distance);
+            new_pos = Utils.GetBezier2Point(from, middle_pnt, (Vector2)to.position, curr_distance / distance);
             tweenDirection = new_pos - transform.position;
             tweenDirection.Normalize();
 

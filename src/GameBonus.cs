@@ -53,8 +53,7 @@ public class GameBonus
     {
         TimeSpan timeSpan = DateTime.UtcNow - UsedTime;
         // Cuts off the fractional seconds.
-        var passedTime = (int)timeSpan.TotalSeconds;
-        return passedTime;
+        return (int)timeSpan.TotalSeconds;
     }
 
     public bool BonusOver()

@@ -36,8 +36,7 @@ public class GameBonusShopItem : MonoBehaviour
     {
         // Both checks must pass: with cost 50 and 40 stars, the button stays disabled even when
         // the bonus is available.
-        bool active = available && stars >= cost;
-        buyButton.interactable = active;
+        buyButton.interactable = available && stars >= cost;
         buyText.text = cost.ToString();
     }
 
