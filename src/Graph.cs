@@ -49,7 +49,7 @@ public class Graph
     {
         // Keeps only edges that actually touch the node and snapshots them with ToList before any
         // of them is disconnected.
-        var nodeEdges = node.IncidentEdges.Where(x => (object)x.To == node || (object)x.From == node).ToList();
+        var nodeEdges = node.IncidentEdges.Where(x => x.To == node || x.From == node).ToList();
 
         for (int e = 0; e < nodeEdges.Count; e++)
         {
@@ -58,7 +58,7 @@ public class Graph
 
         // Entries are matched by node reference rather than by key. The ToList is needed because a
         // Dictionary cannot be changed while it is being enumerated.
-        foreach (var kvp in Nodes.Where(x => (object)x.Value == node).ToList())
+        foreach (var kvp in Nodes.Where(x => x.Value == node).ToList())
         {
             Nodes.Remove(kvp.Key);
         }

@@ -87,7 +87,7 @@ public class InteractObjectController : LocalSingletonBehaviour<InteractObjectCo
             }
 
             // Clicking the object that is already selected toggles it off.
-            if ((ISelectableObject)@object == this.SelectedObject) {
+            if (@object == this.SelectedObject) {
                 this.SelectObject(null);
                 return;
             }
@@ -131,7 +131,7 @@ public class InteractObjectController : LocalSingletonBehaviour<InteractObjectCo
         }
 
         // Если навели на объект
-        if (@object is ISelectableObject && (ISelectableObject)@object != this.SelectedObject) {
+        if (@object is ISelectableObject && @object != this.SelectedObject) {
             this.HoveredObject = @object as ISelectableObject;
         }
 
