@@ -56,8 +56,7 @@ public class GuideManager : LocalSingletonBehaviour<GuideManager>
             // request finishes.
             yield return localFile;
 
-            Texture2D texture = localFile.texture;
-            guideItem.Image = texture;
+            guideItem.Image = localFile.texture;
             localFile.Dispose();
         }
     }
