@@ -90,16 +90,16 @@ public class PanelSell : MonoBehaviour
 
 	private void TryRefund(Resource.Types type, int count)
 	{
-		bool flag = false;
+		bool found = false;
 		foreach (Resource resource in resources)
 		{
 			if (resource.Type == type)
 			{
 				resource.Count += count;
-				flag = true;
+				found = true;
 			}
 		}
-		if (!flag)
+		if (!found)
 		{
 			resources.Add(new Resource(type, count));
 		}
@@ -116,54 +116,54 @@ public class PanelSell : MonoBehaviour
 	{
 		// Holds the units not yet placed. If the cells run out, it stays above zero and those
 		// units remain in stock.
-		int num = count;
-		foreach (Transform item in cellContent)
+		int remaining = count;
+		foreach (Transform cell in cellContent)
 		{
-			if (!(item == cellTemplate.transform))
+			if (!(cell == cellTemplate.transform))
 			{
-				if (num <= 0)
+				if (remaining <= 0)
 				{
 					break;
 				}
-				if (item.GetComponent<SellCellItemUIElement>().SellCellItem.Resource != null && item.GetComponent<SellCellItemUIElement>().SellCellItem.Resource.Type == type && item.GetComponent<SellCellItemUIElement>().SellCellItem.Resource.Count < capacity)
+				if (cell.GetComponent<SellCellItemUIElement>().SellCellItem.Resource != null && cell.GetComponent<SellCellItemUIElement>().SellCellItem.Resource.Type == type && cell.GetComponent<SellCellItemUIElement>().SellCellItem.Resource.Count < capacity)
 				{
-					int num2 = Mathf.Clamp(capacity - item.GetComponent<SellCellItemUIElement>().SellCellItem.Resource.Count, 0, num);
-					num -= num2;
-					item.GetComponent<SellCellItemUIElement>().SellCellItem.Resource.Count += num2;
-					item.GetComponent<SellCellItemUIElement>().UpdateUI();
+					int topUp = Mathf.Clamp(capacity - cell.GetComponent<SellCellItemUIElement>().SellCellItem.Resource.Count, 0, remaining);
+					remaining -= topUp;
+					cell.GetComponent<SellCellItemUIElement>().SellCellItem.Resource.Count += topUp;
+					cell.GetComponent<SellCellItemUIElement>().UpdateUI();
 				}
 			}
 		}
-		foreach (Transform item2 in cellContent)
+		foreach (Transform cell in cellContent)
 		{
-			if (!(item2 == cellTemplate.transform))
+			if (!(cell == cellTemplate.transform))
 			{
-				if (num <= 0)
+				if (remaining <= 0)
 				{
 					break;
 				}
-				if (item2.GetComponent<SellCellItemUIElement>().SellCellItem.Resource == null)
+				if (cell.GetComponent<SellCellItemUIElement>().SellCellItem.Resource == null)
 				{
-					int num3 = Mathf.Clamp(capacity, 0, num);
-					num -= num3;
-					item2.GetComponent<SellCellItemUIElement>().Init(new SellCellItem(new Resource(type, num3), capacity));
+					int placed = Mathf.Clamp(capacity, 0, remaining);
+					remaining -= placed;
+					cell.GetComponent<SellCellItemUIElement>().Init(new SellCellItem(new Resource(type, placed), capacity));
 				}
 			}
 		}
 		// An entry that drops to zero is removed, so its row disappears after the redraw.
-		Resource resource = null;
-		foreach (Resource resource2 in resources)
+		Resource emptiedResource = null;
+		foreach (Resource storedResource in resources)
 		{
-			if (resource2.Type == type)
+			if (storedResource.Type == type)
 			{
-				resource2.Count -= count - num;
-				if (resource2.Count <= 0)
+				storedResource.Count -= count - remaining;
+				if (storedResource.Count <= 0)
 				{
-					resource = resource2;
+					emptiedResource = storedResource;
 				}
 			}
 		}
-		resources.Remove(resource);
+		resources.Remove(emptiedResource);
 		UpdateSellItemsUI();
 		NotificationCenter.DefaultCenter().PostNotification(this, "OnItemSell");
 	}
@@ -174,23 +174,23 @@ public class PanelSell : MonoBehaviour
 	/// </summary>
 	private List<Resource> GetSoldResources()
 	{
-		List<Resource> list = new List<Resource>();
+		List<Resource> soldResources = new List<Resource>();
 		foreach (Transform item in cellContent)
 		{
 			if (!(item == cellTemplate.transform) && item.GetComponent<SellCellItemUIElement>().SellCellItem.Resource != null)
 			{
 				Resource resource = ObjectCopier.Clone(item.GetComponent<SellCellItemUIElement>().SellCellItem.Resource);
-				if (list.Exists((Resource x) => x.Type == resource.Type))
+				if (soldResources.Exists((Resource x) => x.Type == resource.Type))
 				{
-					list.Where((Resource x) => x.Type == resource.Type).FirstOrDefault().Count += resource.Count;
+					soldResources.Where((Resource x) => x.Type == resource.Type).FirstOrDefault().Count += resource.Count;
 				}
 				else
 				{
-					list.Add(resource);
+					soldResources.Add(resource);
 				}
 			}
 		}
-		return list;
+		return soldResources;
 	}
 
 	/// <summary>
@@ -281,10 +281,10 @@ public class PanelSell : MonoBehaviour
 		}
 		for (int i = 0; i < maxCells; i++)
 		{
-			GameObject gameObject = Object.Instantiate(cellTemplate, cellContent);
-			gameObject.name = $"Cell{i + 1}";
-			gameObject.GetComponent<SellCellItemUIElement>().Init(new SellCellItem(null, capacity));
-			gameObject.gameObject.SetActive(value: true);
+			GameObject cell = Object.Instantiate(cellTemplate, cellContent);
+			cell.name = $"Cell{i + 1}";
+			cell.GetComponent<SellCellItemUIElement>().Init(new SellCellItem(null, capacity));
+			cell.gameObject.SetActive(value: true);
 		}
 		costSoldSum.text = "0";
 	}
