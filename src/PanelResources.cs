@@ -36,19 +36,19 @@ public class PanelResources : MonoBehaviour {
     private void InitItemsAtFirst() {
 		dynamicResource = new ResourceBlock[MAX_DYNAMIC_RESOURCES];
 		for (int i = 0; i < MAX_DYNAMIC_RESOURCES; i++) {
-			var create = Instantiate(this.rawResourceTemplate, this.rawResourceContent);
-			create.SetActive(true);
-			dynamicResource[i] = create.GetComponent<ResourceBlock>();
+			var slot = Instantiate(this.rawResourceTemplate, this.rawResourceContent);
+			slot.SetActive(true);
+			dynamicResource[i] = slot.GetComponent<ResourceBlock>();
 		}
 	}
 
 	public void UpdateData(List<Resource> resources) {
 		int totalCoinCount = 0;
 
-		var townHallController = LocalSingletonBehaviour<GameManager>.I.TownHallObjectBuildingController.BaseBuildingObject as TownHallObject;
-		var currWorkers = townHallController.CountWorkers;
+		var townHall = LocalSingletonBehaviour<GameManager>.I.TownHallObjectBuildingController.BaseBuildingObject as TownHallObject;
+		var currWorkers = townHall.CountWorkers;
 		var currResources = LocalSingletonBehaviour<GameResourceManager>.I.GetUsedResources();
-		var maxWorkers = townHallController.MaxWorkers;
+		var maxWorkers = townHall.MaxWorkers;
 		var maxResources = LocalSingletonBehaviour<GameResourceManager>.I.GetMaxAmountResources();
 
 		foreach (var res in resources) {
@@ -94,9 +94,9 @@ public class PanelResources : MonoBehaviour {
 			this.dynamicResource[i].gameObject.SetActive(false);
 		}
 		
-		// The 9 matches the pool size. With 12 raw resources, the last three after sorting are not
-		// shown.
-		for (int i = 0; i < Mathf.Min(9, resources.Count); i++) {
+		// The loop stops at the pool size. With 12 raw resources, the last three after sorting are
+		// not shown.
+		for (int i = 0; i < Mathf.Min(MAX_DYNAMIC_RESOURCES, resources.Count); i++) {
 			this.dynamicResource[i].gameObject.SetActive(true);
 			this.dynamicResource[i].SetType(resources[i].Type);
 			this.dynamicResource[i].SetText(resources[i].Count.ToString());
