@@ -56,13 +56,13 @@ public class PanelGuide : MonoBehaviour
     {
         this.guideRoot = guideRoot;
 
-        foreach (Transform guideNavButtonProperties in guideNavButtonContainer)
+        foreach (Transform child in guideNavButtonContainer)
         {
             // The template is kept as the source for clones, and earlier clones are removed, so
             // calling Init again does not duplicate buttons.
-            if (guideNavButtonProperties != guideNavButtonTemplate.transform)
+            if (child != guideNavButtonTemplate.transform)
             {
-                Destroy(guideNavButtonProperties.gameObject);
+                Destroy(child.gameObject);
             }
         }
 

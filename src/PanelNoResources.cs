@@ -40,9 +40,9 @@ public class PanelNoResources: MonoBehaviour {
 				    List<Resource>() {resources[i]})) {
 				//create new
 				if (i + 1 > countNeedImg) {
-					var create = GameObject.Instantiate(prefabElementResources, needResources.transform);
-					create.transform.localScale = Vector3.one;
-					create.GetComponent<ResourceElementGUI>().Init(delta[i], true, false);
+					var element = GameObject.Instantiate(prefabElementResources, needResources.transform);
+					element.transform.localScale = Vector3.one;
+					element.GetComponent<ResourceElementGUI>().Init(delta[i], true, false);
 				}
 				else {
 					// reuse an existing inactive element
