@@ -92,10 +92,10 @@ public class SlotItem : MonoBehaviour
 
         foreach (Transform prize in content)
         {
-            RectTransform tempItem = prize.GetComponent<RectTransform>();
+            RectTransform prizeRT = prize.GetComponent<RectTransform>();
 
-            if (tempItem.anchoredPosition.y >= 0)
-                itemsRT.Add(tempItem);
+            if (prizeRT.anchoredPosition.y >= 0)
+                itemsRT.Add(prizeRT);
         }
 
         RectTransform temp = null;

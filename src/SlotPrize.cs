@@ -81,9 +81,9 @@ public class SlotPrize : MonoBehaviour
         Vector3 perp_dir = Vector3.Cross((to - from).normalized, Vector3.forward);
         // The control point sits half the flight distance off the midpoint, perpendicular to the
         // line; left picks which side.
-        Vector3 new_dir = perp_dir * (Vector3.Distance(from, to) * 0.5f);
-        if (left == false) new_dir = -new_dir;
-        Vector3 middle_pnt = new_dir + Vector3.Lerp(from, to, 0.5f);
+        Vector3 controlOffset = perp_dir * (Vector3.Distance(from, to) * 0.5f);
+        if (left == false) controlOffset = -controlOffset;
+        Vector3 middle_pnt = controlOffset + Vector3.Lerp(from, to, 0.5f);
 
         float curr_distance = 0f;
         Vector3 step = Vector3.zero;

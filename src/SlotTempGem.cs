@@ -25,7 +25,7 @@ public class SlotTempGem : MonoBehaviour
 
         Vector3 middle_pnt = perpendicularDir + Vector3.Lerp(from, to, 0.5f);
         float curr_distance = 0f;
-        Vector3 oldPos = Vector3.zero;
+        Vector3 step = Vector3.zero;
         Vector3 newPos = Vector3.zero;
         float maxDistanceError = Vector2.Distance(from, to) * 1.05f;
         while (true)
@@ -35,8 +35,8 @@ public class SlotTempGem : MonoBehaviour
             dir.Normalize();
             currDir = dir;
 
-            oldPos = dir * speed * Time.deltaTime;
-            curr_distance += oldPos.magnitude;
+            step = dir * speed * Time.deltaTime;
+            curr_distance += step.magnitude;
             newPos = Utils.GetBezier2Point(from, middle_pnt, to, curr_distance / distance);
             GetComponent<RectTransform>().sizeDelta = Vector3.Lerp(fromScale, toScale, curr_distance / distance);
 

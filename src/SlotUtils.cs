@@ -6,15 +6,15 @@ public static class SlotUtils
     public static float GetSlotPrizeValue(SlotPrizeType prizeType)
     {
         int level = 0;
-        int gems = GlobalSingletonBehaviour<UserData>.I.GetSlotPrizeValue(prizeType);
+        int remain = GlobalSingletonBehaviour<UserData>.I.GetSlotPrizeValue(prizeType);
         while (true)
         {
             if (level >= 5)
                 break;
 
-            if (gems >= (level + 3) * 3)
+            if (remain >= (level + 3) * 3)
             {
-                gems -= (level + 3) * 3;
+                remain -= (level + 3) * 3;
                 level++;
             }
             else

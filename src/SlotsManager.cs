@@ -464,9 +464,9 @@ public class SlotsManager : LocalSingletonBehaviour<SlotsManager>
                 }
                 else
                 {
-                    var item1 = GetProgressItem(prizeType);
+                    var progressItem = GetProgressItem(prizeType);
 
-                    StartCoroutine(fakeItem.GetComponent<SlotPrize>().DoFly(fakeItem.position, item1.PrizeTarget.position, fakeItem.sizeDelta, item1.PrizeTarget.sizeDelta, () =>
+                    StartCoroutine(fakeItem.GetComponent<SlotPrize>().DoFly(fakeItem.position, progressItem.PrizeTarget.position, fakeItem.sizeDelta, progressItem.PrizeTarget.sizeDelta, () =>
                     {
                         fakePrizes.Remove(fakeItem.GetComponent<SlotPrize>());
                         fakeItem.GetComponent<SlotPrize>().Hide();

@@ -23,15 +23,15 @@ public class StarItem : MonoBehaviour
 			middle_pnt.x = from.x + 0.0001f;
 			middle_pnt.z = to.z + 0.0001f;
 			float curr_distance = 0f;
-			Vector3 prev_curr_offset = Vector3.zero;
+			Vector3 step = Vector3.zero;
 			Vector3 curr = Vector3.zero;
 			while (true)
 			{
 				// The curve parameter grows by straight-line distance, speed times frame time,
 				// divided by the total distance, so pacing follows the chord and not the arc
 				// length.
-				prev_curr_offset = fly_direction * speed * Time.deltaTime;
-				curr_distance += prev_curr_offset.magnitude;
+				step = fly_direction * speed * Time.deltaTime;
+				curr_distance += step.magnitude;
 				curr = Utils.GetBezier2Point(from, middle_pnt, to, curr_distance / distance);
 				direction = curr - base.transform.position;
 				direction.Normalize();
