@@ -103,8 +103,8 @@ public class SlotPrize : MonoBehaviour
             // from and to never change, so each frame adds speed times deltaTime to the travelled
             // distance and the flight takes about distance/speed seconds.
             curr_distance += step.magnitude;
-            nxt_pnt = Utils.GetBezier2Point((Vector3)from, middle_pnt, (Vector3)to, curr_distance / distance);
-            this.transform.GetComponent<RectTransform>().sizeDelta = Vector3.Lerp((Vector3)fromScale, (Vector3)toScale, curr_distance/distance);
+            nxt_pnt = Utils.GetBezier2Point(from, middle_pnt, to, curr_distance / distance);
+            this.transform.GetComponent<RectTransform>().sizeDelta = Vector3.Lerp(fromScale, toScale, curr_distance/distance);
 
             finalDir = nxt_pnt - this.transform.position; finalDir.Normalize();
 
