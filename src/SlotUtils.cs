@@ -12,15 +12,15 @@ public static class SlotUtils
             if (level >= 5)
                 break;
 
-            if (remain >= (level + 3) * 3)
+            if (remain >= (level + 3) * SlotPrizeProgressItem.INCREMENT_PROGRESS)
             {
-                remain -= (level + 3) * 3;
+                remain -= (level + 3) * SlotPrizeProgressItem.INCREMENT_PROGRESS;
                 level++;
             }
             else
                 break;
         }
 
-        return ((float)(level * 5) + 100f) / 100f;
+        return (level * SlotPrizeProgressItem.INCREMENT_LEVEL_BONUS + 100f) / 100f;
     }
 }

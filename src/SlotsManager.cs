@@ -491,7 +491,7 @@ public class SlotsManager : LocalSingletonBehaviour<SlotsManager>
         if (win)
         {
             if (prizeType != SlotPrizeType.Gem)
-                GlobalSingletonBehaviour<UserData>.I.AddSlotPrizeValue(prizeType, 3);
+                GlobalSingletonBehaviour<UserData>.I.AddSlotPrizeValue(prizeType, SlotPrizeProgressItem.INCREMENT_PROGRESS);
 
             LoadData(true);
             UpdateSpinButton();
