@@ -1,5 +1,5 @@
 /*
- * Shows a task's text and icon. The icon's scale is chosen by the icon's name.
+ * Shows a task's text and icon. The icon's scale is chosen by the task's action key.
  */
 using UnityEngine;
 using System;
@@ -21,22 +21,22 @@ public class TaskBlock : MonoBehaviour
     }
 
     ///-----------------------------------------------------------------------------------
-    public void SetIcon(Sprite value, string name)
+    public void SetIcon(Sprite value, string actionKey)
     {
         icon.sprite = value;
 
         // Build icons are drawn at full size, while produce and save-up icons are drawn at 0.75.
-        // Any other name keeps whatever scale the block had before, so a reused block can carry
+        // Any other key keeps whatever scale the block had before, so a reused block can carry
         // over an earlier scale.
-        if (name.Contains("act_build_"))
+        if (actionKey.Contains("act_build_"))
         {
             icon.rectTransform.localScale = new Vector3(1, 1, 1);
         }
-        else if (name.Contains("act_produce_"))
+        else if (actionKey.Contains("act_produce_"))
         {
             icon.rectTransform.localScale = new Vector3(0.75f, 0.75f, 1.0f);
         }
-        else if (name.Contains("act_save_up_"))
+        else if (actionKey.Contains("act_save_up_"))
         {
             icon.rectTransform.localScale = new Vector3(0.75f, 0.75f, 1.0f);
         }

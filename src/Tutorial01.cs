@@ -275,9 +275,9 @@ public class Tutorial01 : BaseTutorial
     {
         yield return new WaitForSecondsRealtime(0.23f);
 
-        foreach (GamePlayBlockItemUI x in LocalSingletonBehaviour<GamePlayBlockController>.I.GetUIItems(GamePlayBlockItemUITypes.PanelSellButton))
+        foreach (GamePlayBlockItemUI sellButton in LocalSingletonBehaviour<GamePlayBlockController>.I.GetUIItems(GamePlayBlockItemUITypes.PanelSellButton))
         {
-            x.Blocked = true;
+            sellButton.Blocked = true;
         }
 
         GamePlayBlockItemUI soldAllButton = (LocalSingletonBehaviour<GamePlayBlockController>.I.GetUIItems(GamePlayBlockItemUITypes.PanelSellItemSoldAllButton))[0];
@@ -301,19 +301,19 @@ public class Tutorial01 : BaseTutorial
 
         ShowHint(true, LocalizationManager.GetLocalizedString("hint_1_10"), new Vector2(0.5f, 0.5f), new Vector2(0.5f, 0.5f), 130, null, true, 3f);
 
-        List<GamePlayBlockItemUI> resources = LocalSingletonBehaviour<GamePlayBlockController>.I.GetUIItems(GamePlayBlockItemUITypes.PanelSellSlotButton);
+        List<GamePlayBlockItemUI> slotButtons = LocalSingletonBehaviour<GamePlayBlockController>.I.GetUIItems(GamePlayBlockItemUITypes.PanelSellSlotButton);
         GamePlayBlockItemUI sum = (LocalSingletonBehaviour<GamePlayBlockController>.I.GetUIItems(GamePlayBlockItemUITypes.PanelSellSoldSum))[0];
 
-        foreach (GamePlayBlockItemUI x in resources)
+        foreach (GamePlayBlockItemUI slotButton in slotButtons)
         {
-            RectTransform localArrow2 = GetFreeArrowUI();
-            localArrow2.position = x.GetComponent<RectTransform>().position;
-            MoveArrowUI(localArrow2, localArrow2.anchoredPosition + Vector2.up * 150, new Vector3(0.5f, 0.435f), new Vector2(0.5f, 0.435f), ArrowSide.Top, 210, 35);
+            RectTransform slotArrow = GetFreeArrowUI();
+            slotArrow.position = slotButton.GetComponent<RectTransform>().position;
+            MoveArrowUI(slotArrow, slotArrow.anchoredPosition + Vector2.up * 150, new Vector3(0.5f, 0.435f), new Vector2(0.5f, 0.435f), ArrowSide.Top, 210, 35);
         }
 
-        RectTransform localArrow3 = GetFreeArrowUI();
-        localArrow3.position = sum.GetComponent<RectTransform>().position;
-        MoveArrowUI(localArrow3, localArrow3.anchoredPosition, new Vector3(0.5f, 0.435f), new Vector2(0.5f, 0.435f), ArrowSide.Top, 190, 35);
+        RectTransform sumArrow = GetFreeArrowUI();
+        sumArrow.position = sum.GetComponent<RectTransform>().position;
+        MoveArrowUI(sumArrow, sumArrow.anchoredPosition, new Vector3(0.5f, 0.435f), new Vector2(0.5f, 0.435f), ArrowSide.Top, 190, 35);
 
         StartCoroutine(IEWaitPanelSellHint());
     }
@@ -500,9 +500,9 @@ public class Tutorial01 : BaseTutorial
         StopAllCoroutines();
         LocalSingletonBehaviour<GamePlayBlockController>.I.ClearHandlingUIItems();
 
-        foreach (GamePlayBlockItemUI x in LocalSingletonBehaviour<GamePlayBlockController>.I.GetAllUI())
+        foreach (GamePlayBlockItemUI item in LocalSingletonBehaviour<GamePlayBlockController>.I.GetAllUI())
         {
-            x.Blocked = false;
+            item.Blocked = false;
         }
 
         LocalSingletonBehaviour<PuzzleManager>.I.OnPuzzleStatusChanged -= OnPuzzleStatusChanged;
