@@ -16,8 +16,8 @@ public class Tutorial04 : BaseTutorial
 		}
 
 		
-		BaseInObject ibj = LocalSingletonBehaviour<GamePlayBlockController>.I.GetObjects<ObstacleDryBushObject>()[0];
-		MoveArrow(ibj.transform.position, ArrowSide.RightBot, 30, 15);
+		BaseInObject dryBush = LocalSingletonBehaviour<GamePlayBlockController>.I.GetObjects<ObstacleDryBushObject>()[0];
+		MoveArrow(dryBush.transform.position, ArrowSide.RightBot, 30, 15);
         ShowHint(false, LocalizationManager.GetLocalizedString("hint_4_1"), new Vector2(0.5f, 0.35f), new Vector2(0.5f, 0.35f));
 
 		StartCoroutine(WaitClickOrTimeStart());
@@ -38,9 +38,9 @@ public class Tutorial04 : BaseTutorial
 		HideArrows();
 		yield return new WaitForSeconds(0.1f);
 
-		var findFrame = LocalSingletonBehaviour<GamePlayBlockController>.I.GetObjects<CleaningShopObject>()[0];
-		LocalSingletonBehaviour<GamePlayBlockController>.I.UnblockObject(findFrame);
-		MoveArrow(findFrame.transform.position, ArrowSide.RightBot, 45, 15);
+		var cleaningShop = LocalSingletonBehaviour<GamePlayBlockController>.I.GetObjects<CleaningShopObject>()[0];
+		LocalSingletonBehaviour<GamePlayBlockController>.I.UnblockObject(cleaningShop);
+		MoveArrow(cleaningShop.transform.position, ArrowSide.RightBot, 45, 15);
         ShowHint(false, LocalizationManager.GetLocalizedString("hint_4_2"), new Vector2(0.55f, 0.6f), new Vector2(0.55f, 0.6f));
 
 		LocalSingletonBehaviour<InteractObjectController>.I.OnObjectSelected += OnCleaningShopSelected;
@@ -70,16 +70,16 @@ public class Tutorial04 : BaseTutorial
 	{
         yield return new WaitForSeconds(0.01f);
 
-        var hirePeoples = LocalSingletonBehaviour<GamePlayBlockController>.I.GetObjects<CleaningShopObject>()[0];
+        var cleaningShop = LocalSingletonBehaviour<GamePlayBlockController>.I.GetObjects<CleaningShopObject>()[0];
 
 		LocalSingletonBehaviour<GamePlayBlockController>.I.BlockUI(GamePlayBlockItemUITypes.VoidHighlightChecker);
 		LocalSingletonBehaviour<GamePlayBlockController>.I.BlockUI(GamePlayBlockItemUITypes.PanelActionRebuildButton);
 
-		LocalSingletonBehaviour<GamePlayBlockController>.I.BlockObject(hirePeoples);
+		LocalSingletonBehaviour<GamePlayBlockController>.I.BlockObject(cleaningShop);
 
-		GamePlayBlockItemUI obj = LocalSingletonBehaviour<GamePlayBlockController>.I.GetUIItems(GamePlayBlockItemUITypes.PanelActionWorkButton)[0];
+		GamePlayBlockItemUI workButton = LocalSingletonBehaviour<GamePlayBlockController>.I.GetUIItems(GamePlayBlockItemUITypes.PanelActionWorkButton)[0];
 		RectTransform arrow = GetFreeArrowUI();
-		arrow.position = obj.GetComponent<RectTransform>().position;
+		arrow.position = workButton.GetComponent<RectTransform>().position;
 		Vector3 dst = new Vector3(arrow.anchoredPosition.x, 150);
 
 		MoveArrowUI(arrow, dst, new Vector3(0.5f, 0f), new Vector2(0.5f, 0f), ArrowSide.Top, 75, 35);
@@ -140,9 +140,9 @@ public class Tutorial04 : BaseTutorial
 		HideArrows();
 		yield return new WaitForSeconds(0.1f);
 
-		var findFrame = LocalSingletonBehaviour<GamePlayBlockController>.I.GetObjects<TownHallObject>()[0];
-		LocalSingletonBehaviour<GamePlayBlockController>.I.UnblockObject(findFrame);
-		MoveArrow(findFrame.transform.position, ArrowSide.LeftBot, 45, 15);
+		var townHall = LocalSingletonBehaviour<GamePlayBlockController>.I.GetObjects<TownHallObject>()[0];
+		LocalSingletonBehaviour<GamePlayBlockController>.I.UnblockObject(townHall);
+		MoveArrow(townHall.transform.position, ArrowSide.LeftBot, 45, 15);
         ShowHint(false, LocalizationManager.GetLocalizedString("hint_4_10"), new Vector2(0.475f, 0.575f), new Vector2(0.475f, 0.575f));
 
 		LocalSingletonBehaviour<InteractObjectController>.I.OnObjectSelected += OnTownHallSelected;
@@ -180,12 +180,12 @@ public class Tutorial04 : BaseTutorial
 			item.Blocked = true;
 		}
 
-		var actionFrame = LocalSingletonBehaviour<GamePlayBlockController>.I.GetUIItems(GamePlayBlockItemUITypes.PanelActionUpgradeButton)[0];
-        actionFrame.Blocked = false;
+		var upgradeButton = LocalSingletonBehaviour<GamePlayBlockController>.I.GetUIItems(GamePlayBlockItemUITypes.PanelActionUpgradeButton)[0];
+        upgradeButton.Blocked = false;
 
 
         RectTransform arrow = GetFreeArrowUI();
-        arrow.position = actionFrame.GetComponent<RectTransform>().position;
+        arrow.position = upgradeButton.GetComponent<RectTransform>().position;
         Vector3 dst = new Vector3(arrow.anchoredPosition.x, 150);
 
         MoveArrowUI(arrow, dst, new Vector3(0.5f, 0f), new Vector2(0.5f, 0f), ArrowSide.Top, 75, 35);
@@ -208,10 +208,10 @@ public class Tutorial04 : BaseTutorial
 	{
 		LocalSingletonBehaviour<GameManager>.I.OnBuildingSuccessUpgrade -= OnTownHallUpgrade;
 
-		var mushrumPlace = LocalSingletonBehaviour<GamePlayBlockController>.I.GetObjects<TradingPostObject>()[0];
-		LocalSingletonBehaviour<GamePlayBlockController>.I.UnblockObject(mushrumPlace);
+		var tradingPost = LocalSingletonBehaviour<GamePlayBlockController>.I.GetObjects<TradingPostObject>()[0];
+		LocalSingletonBehaviour<GamePlayBlockController>.I.UnblockObject(tradingPost);
 
-		MoveArrow(mushrumPlace.transform.position, ArrowSide.LeftBot, 45, 15);
+		MoveArrow(tradingPost.transform.position, ArrowSide.LeftBot, 45, 15);
         ShowHint(false, LocalizationManager.GetLocalizedString("hint_4_12"), new Vector2(0.55f, 0.5f), new Vector2(0.55f, 0.5f));
 
 		LocalSingletonBehaviour<InteractObjectController>.I.OnObjectSelected += OnSelectedTradingPost;
@@ -249,11 +249,11 @@ public class Tutorial04 : BaseTutorial
 			item.Blocked = true;
 		}
 
-		var actionFrame = LocalSingletonBehaviour<GamePlayBlockController>.I.GetUIItems(GamePlayBlockItemUITypes.PanelActionUpgradeButton)[0];
-		actionFrame.Blocked = false;
+		var upgradeButton = LocalSingletonBehaviour<GamePlayBlockController>.I.GetUIItems(GamePlayBlockItemUITypes.PanelActionUpgradeButton)[0];
+		upgradeButton.Blocked = false;
 
         RectTransform arrow = GetFreeArrowUI();
-        arrow.position = actionFrame.GetComponent<RectTransform>().position;
+        arrow.position = upgradeButton.GetComponent<RectTransform>().position;
         Vector3 dst = new Vector3(arrow.anchoredPosition.x, 150);
 
         MoveArrowUI(arrow, dst, new Vector3(0.5f, 0f), new Vector2(0.5f, 0f), ArrowSide.Top, 75, 35);
@@ -396,20 +396,20 @@ public class Tutorial04 : BaseTutorial
 
 		ShowHint(false, LocalizationManager.GetLocalizedString("hint_4_7"), new Vector2(0.475f, 0.34f), new Vector2(0.475f, 0.34f));
 
-		LocalSingletonBehaviour<InteractObjectController>.I.OnActionClicked += OnDestroyActionClicked3;
+		LocalSingletonBehaviour<InteractObjectController>.I.OnActionClicked += OnDestroyChestActionClicked;
 	}
 
-	private void OnDestroyActionClicked3(BaseObjectAction action, BaseInObject @object)
+	private void OnDestroyChestActionClicked(BaseObjectAction action, BaseInObject @object)
 	{
-		LocalSingletonBehaviour<InteractObjectController>.I.OnActionClicked -= OnDestroyActionClicked3;
+		LocalSingletonBehaviour<InteractObjectController>.I.OnActionClicked -= OnDestroyChestActionClicked;
 
 		HideHint(false);
 		HideLastArrow();
 
-		StartCoroutine(IEOnDestroyActionClicked3(action, @object));
+		StartCoroutine(IEOnDestroyChestActionClicked(action, @object));
 	}
 
-	private IEnumerator IEOnDestroyActionClicked3(BaseObjectAction action, BaseInObject @object)
+	private IEnumerator IEOnDestroyChestActionClicked(BaseObjectAction action, BaseInObject @object)
 	{
 		//wait for destroy chest
 		yield return new WaitForSeconds(7.1f);
@@ -440,9 +440,9 @@ public class Tutorial04 : BaseTutorial
 		LocalSingletonBehaviour<InteractObjectController>.I.OnObjectSelected += OnOnObjectSelectedSandbox;
 	}
 
-	private void OnOnObjectSelectedSandbox(ISelectableObject obj)
+	private void OnOnObjectSelectedSandbox(ISelectableObject sandbox)
 	{
-		if(obj != null && obj is SandboxObject)
+		if(sandbox != null && sandbox is SandboxObject)
 		{
 			StopTutorial();
 		}
@@ -463,7 +463,7 @@ public class Tutorial04 : BaseTutorial
         LocalSingletonBehaviour<InteractObjectController>.I.OnActionClicked -= OnDestroyActionClicked;
         LocalSingletonBehaviour<InteractObjectController>.I.OnObjectSelected -= OnObstChestSelected;
         LocalSingletonBehaviour<GameGUIManager>.I.PanelActions.OnItemsUpdated -= DelayOnObstChestSelected;
-        LocalSingletonBehaviour<InteractObjectController>.I.OnActionClicked -= OnDestroyActionClicked3;
+        LocalSingletonBehaviour<InteractObjectController>.I.OnActionClicked -= OnDestroyChestActionClicked;
         LocalSingletonBehaviour<InteractObjectController>.I.OnObjectSelected -= OnOnObjectSelectedSandbox;
         LocalSingletonBehaviour<InteractObjectController>.I.OnObjectSelected -= OnTownHallSelected;
         LocalSingletonBehaviour<GameGUIManager>.I.PanelActions.OnItemsUpdated -= DelayOnTownHallSelected;
