@@ -232,10 +232,10 @@ public class Tutorial02 : BaseTutorial
     {
         yield return new WaitForSeconds(0.01f);
         
-        var buildingPlace = LocalSingletonBehaviour<GamePlayBlockController>.I.GetObjects<CleaningShopObject>()[0];
+        var cleaningShop = LocalSingletonBehaviour<GamePlayBlockController>.I.GetObjects<CleaningShopObject>()[0];
         
         LocalSingletonBehaviour<GamePlayBlockController>.I.BlockUI(GamePlayBlockItemUITypes.VoidHighlightChecker);
-        LocalSingletonBehaviour<GamePlayBlockController>.I.BlockObject(buildingPlace);
+        LocalSingletonBehaviour<GamePlayBlockController>.I.BlockObject(cleaningShop);
         
         var workButton = LocalSingletonBehaviour<GamePlayBlockController>.I
             .GetUIItems(GamePlayBlockItemUITypes.PanelActionWorkButton, "")[0];
@@ -443,7 +443,7 @@ public class Tutorial02 : BaseTutorial
         LocalSingletonBehaviour<InteractObjectController>.I.OnObjectSelected += OnCoconutFarmSelected;
     }
 
-    private void OnCoconutFarmSelected(ISelectableObject cocoaTrees)
+    private void OnCoconutFarmSelected(ISelectableObject coconutFarm)
     {
         LocalSingletonBehaviour<InteractObjectController>.I.OnObjectSelected -= OnCoconutFarmSelected;
         
@@ -462,10 +462,10 @@ public class Tutorial02 : BaseTutorial
     {
         yield return new WaitForSeconds(0.01f);
 
-        var buildingPlace = LocalSingletonBehaviour<GamePlayBlockController>.I.GetObjects<CoconutFarmObject>()[0];
+        var coconutFarm = LocalSingletonBehaviour<GamePlayBlockController>.I.GetObjects<CoconutFarmObject>()[0];
         
         LocalSingletonBehaviour<GamePlayBlockController>.I.BlockUI(GamePlayBlockItemUITypes.VoidHighlightChecker);
-        LocalSingletonBehaviour<GamePlayBlockController>.I.BlockObject(buildingPlace);
+        LocalSingletonBehaviour<GamePlayBlockController>.I.BlockObject(coconutFarm);
 
         var workButons = LocalSingletonBehaviour<GamePlayBlockController>.I
             .GetUIItems(GamePlayBlockItemUITypes.PanelActionButton, "");

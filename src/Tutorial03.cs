@@ -92,8 +92,8 @@ public class Tutorial03 : BaseTutorial
         var arrowUIRebuild = GetFreeArrowUI();
 
         arrowUIRebuild.transform.position = rebuildButton.GetComponent<RectTransform>().position;
-        var rebuildButtonPos1 = new Vector3(arrowUIRebuild.anchoredPosition.x, 150);
-        MoveArrowUI(arrowUIRebuild, rebuildButtonPos1, new Vector3(0.5f, 0f), new Vector2(0.5f, 0f), ArrowSide.Top, 75f, 35f);
+        var rebuildButtonPos = new Vector3(arrowUIRebuild.anchoredPosition.x, 150);
+        MoveArrowUI(arrowUIRebuild, rebuildButtonPos, new Vector3(0.5f, 0f), new Vector2(0.5f, 0f), ArrowSide.Top, 75f, 35f);
 
         // show second hint
         ShowHint(false, LocalizationManager.GetLocalizedString("hint_3_2"),
@@ -122,11 +122,11 @@ public class Tutorial03 : BaseTutorial
         LocalSingletonBehaviour<GamePlayBlockController>.I.BlockUI(GamePlayBlockItemUITypes.PanelActionBackButton, "");
         var workButton = LocalSingletonBehaviour<GamePlayBlockController>.I.GetUIItems(GamePlayBlockItemUITypes.PanelActionWorkButton, "")[0];
 
-        var arrowUIRebuild = GetFreeArrowUI();
+        var arrowUIWork = GetFreeArrowUI();
 
-        arrowUIRebuild.transform.position = workButton.GetComponent<RectTransform>().position;
-        var rebuildButtonPos1 = new Vector3(arrowUIRebuild.anchoredPosition.x, 150);
-        MoveArrowUI(arrowUIRebuild, rebuildButtonPos1, new Vector3(0.5f, 0f), new Vector2(0.5f, 0f), ArrowSide.Top, 75f, 35f);
+        arrowUIWork.transform.position = workButton.GetComponent<RectTransform>().position;
+        var workButtonPos = new Vector3(arrowUIWork.anchoredPosition.x, 150);
+        MoveArrowUI(arrowUIWork, workButtonPos, new Vector3(0.5f, 0f), new Vector2(0.5f, 0f), ArrowSide.Top, 75f, 35f);
 
         // show third hint
         ShowHint(false, LocalizationManager.GetLocalizedString("hint_3_3"),
