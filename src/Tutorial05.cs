@@ -76,7 +76,7 @@ public class Tutorial05 : BaseTutorial
         submitButton.Blocked = true;
         
         var workButton = LocalSingletonBehaviour<GamePlayBlockController>.I
-            .GetUIItems(GamePlayBlockItemUITypes.PanelActionWorkButton)[2] as GamePlayBlockItemUI;
+            .GetUIItems(GamePlayBlockItemUITypes.PanelActionWorkButton)[2];
         
         var arrow = GetFreeArrowUI();
 

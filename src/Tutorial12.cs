@@ -96,9 +96,9 @@ public class Tutorial12 : BaseTutorial
         
         // Here the work button is index 0 of its list; only the upgrade button is blocked.
         var workButton = LocalSingletonBehaviour<GamePlayBlockController>.I
-            .GetUIItems(GamePlayBlockItemUITypes.PanelActionWorkButton)[0] as GamePlayBlockItemUI;
+            .GetUIItems(GamePlayBlockItemUITypes.PanelActionWorkButton)[0];
         var upgradeButton = LocalSingletonBehaviour<GamePlayBlockController>.I
-            .GetUIItems(GamePlayBlockItemUITypes.PanelActionUpgradeButton)[0] as GamePlayBlockItemUI;
+            .GetUIItems(GamePlayBlockItemUITypes.PanelActionUpgradeButton)[0];
         upgradeButton.Blocked = true;
         
         var arrow = GetFreeArrowUI();
@@ -221,9 +221,9 @@ public class Tutorial12 : BaseTutorial
         yield return new WaitForSeconds(0.01f);
         
         var workButton = LocalSingletonBehaviour<GamePlayBlockController>.I
-            .GetUIItems(GamePlayBlockItemUITypes.PanelActionWorkButton)[0] as GamePlayBlockItemUI;
+            .GetUIItems(GamePlayBlockItemUITypes.PanelActionWorkButton)[0];
         var upgradeButton = LocalSingletonBehaviour<GamePlayBlockController>.I
-            .GetUIItems(GamePlayBlockItemUITypes.PanelActionUpgradeButton)[0] as GamePlayBlockItemUI;
+            .GetUIItems(GamePlayBlockItemUITypes.PanelActionUpgradeButton)[0];
         upgradeButton.Blocked = true;
         
         var arrow = GetFreeArrowUI();
@@ -237,7 +237,7 @@ public class Tutorial12 : BaseTutorial
         LocalSingletonBehaviour<InteractObjectController>.I.OnActionClicked += OnOnActionClicked;
     }
 
-    private void OnOnActionClicked(BaseObjectAction arg1, BaseInObject arg2)
+    private void OnOnActionClicked(BaseObjectAction action, BaseInObject @object)
     {
         LocalSingletonBehaviour<InteractObjectController>.I.OnActionClicked -= OnOnActionClicked;
         
