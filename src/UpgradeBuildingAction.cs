@@ -83,9 +83,9 @@ public class UpgradeBuildingAction : BaseObjectAction
 			List<Resource> list = ObjectCopier.Clone(originalResource);
 			foreach (Resource item in list)
 			{
-				int num = Mathf.RoundToInt(item.Count * (1f - GlobalSingletonBehaviour<GameBonusesManager>.I.GetBuildingCostBonusValue() / 100f));
-				num = Mathf.Clamp(num, 1, num);
-				item.Count = num;
+				int count = Mathf.RoundToInt(item.Count * (1f - GlobalSingletonBehaviour<GameBonusesManager>.I.GetBuildingCostBonusValue() / 100f));
+				count = Mathf.Clamp(count, 1, count);
+				item.Count = count;
 			}
 			return list;
 		}

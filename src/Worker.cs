@@ -82,9 +82,9 @@ public class Worker : BaseCharacter
         {
             // A returning worker with an empty or null backpack counts as idle: Returning with two
             // items is busy, Returning with none is not.
-            bool result = (Stage == Stages.InWay || Stage == Stages.Returning || Stage == Stages.Working);
-            bool backpackIsEmpty = (Stage == Stages.Returning) && BackpackIsEmpty;
-            return result && !backpackIsEmpty;
+            bool inBusyStage = (Stage == Stages.InWay || Stage == Stages.Returning || Stage == Stages.Working);
+            bool returningEmpty = (Stage == Stages.Returning) && BackpackIsEmpty;
+            return inBusyStage && !returningEmpty;
         }
     }
     public Stages Stage
