@@ -32,14 +32,14 @@ namespace Zalmero.MedievalVillageDefenders
             // because the flight goes right. Leftward flights are not flipped, so a horizontal arc
             // bows upward either way.
             var up = Vector3.Cross(((Vector2)to.position - from).normalized, Vector3.forward);
-            up *= Vector3.Distance((Vector3)from, (Vector2)to.position) * 0.5f;
+            up *= Vector3.Distance(from, (Vector2)to.position) * 0.5f;
             if(from.x <= to.position.x)
             {
                 up = -up;
             }
 
 
-            Vector3 middle_pnt = up + Vector3.Lerp((Vector3)from, (Vector3)(Vector2)to.position, 0.5f);
+            Vector3 middle_pnt = up + Vector3.Lerp(from, (Vector2)to.position, 0.5f);
 
             var curr_distance = 0f;
             var move = Vector3.zero;
@@ -47,10 +47,10 @@ namespace Zalmero.MedievalVillageDefenders
 
             // If the chest ends up farther from the target than 1.25 times the starting distance,
             // it snaps there and stops.
-            var maxDistanceError = Vector2.Distance(from, (Vector2)to.position) * 1.25f;
+            var maxDistanceError = Vector2.Distance(from, to.position) * 1.25f;
             while (true)
             {
-                 targetDir = (Vector3)((Vector2)to.position - from);
+                 targetDir = (Vector2)to.position - from;
                  distance = targetDir.magnitude;
                 targetDir.Normalize();
 
@@ -58,9 +58,9 @@ namespace Zalmero.MedievalVillageDefenders
                 // distance, it gives the fraction used for both position and size.
                 move = targetDir * speed * Time.deltaTime;
                 curr_distance += move.magnitude;
-                newPos = Utils.GetBezier2Point((Vector3)from, middle_pnt, (Vector2)to.position, curr_distance / distance);
+                newPos = Utils.GetBezier2Point(from, middle_pnt, (Vector2)to.position, curr_distance / distance);
 
-                GetComponent<RectTransform>().sizeDelta = Vector3.Lerp((Vector3)fromScale, (Vector3)toScale, curr_distance/ distance);
+                GetComponent<RectTransform>().sizeDelta = Vector3.Lerp(fromScale, toScale, curr_distance/ distance);
 
                 targetDir = newPos - transform.position;
                 targetDir.Normalize();
