@@ -69,19 +69,19 @@ namespace Zalmero.MedievalVillageDefenders
 
                 // Arrival counts only when the last step moved toward the target on both axes and
                 // reached or passed it on each.
-                var xCourcheck = false;
-                var yCourcheck = false;
+                var reachedX = false;
+                var reachedY = false;
                 if ((targetDir.x > 0 && newPos.x >= to.position.x) || (targetDir.x < 0 && newPos.x <= to.position.x))
                 {
-                    xCourcheck = true;
+                    reachedX = true;
                 }
 
                 if ((targetDir.y > 0 && newPos.y >= to.position.y) || (targetDir.y < 0 && newPos.y <= to.position.y))
                 {
-                    yCourcheck = true;
+                    reachedY = true;
                 }
 
-                if (xCourcheck && yCourcheck)
+                if (reachedX && reachedY)
                 {
                     break;
                 }
