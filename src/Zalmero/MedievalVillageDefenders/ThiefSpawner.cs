@@ -176,8 +176,7 @@ namespace Zalmero.MedievalVillageDefenders
         {
             thiefScreenPoint = LocalSingletonBehaviour<GameManager>.I.Camera.WorldToScreenPoint(thief.transform.position);
             // Points exactly on an edge count as on screen.
-            var result = thiefScreenPoint.x < 0 || thiefScreenPoint.y < 0 || thiefScreenPoint.x > Screen.width || thiefScreenPoint.y > Screen.height;
-            return result;
+            return thiefScreenPoint.x < 0 || thiefScreenPoint.y < 0 || thiefScreenPoint.x > Screen.width || thiefScreenPoint.y > Screen.height;
         }
 
         private void OnStageChanged(BaseCharacter character)
