@@ -16,17 +16,15 @@ public class Edge
 
     public bool IsIncident(Node node)
     {
-        // The object casts force reference comparison and bypass any == operator that Node may
-        // define.
-        return (object)node == From || (object)node == To;
+        return node == From || node == To;
     }
 
     public Node OtherNode(Node node)
     {
         // Returns null when the given node is at neither end.
-        if ((object)this.From == node)
+        if (this.From == node)
             return this.To;
-        else if ((object)this.To == node)
+        else if (this.To == node)
             return this.From;
         else return null;
     }
